@@ -43,20 +43,15 @@ namespace NinjaTrader.Indicator
 
 			// Starting from the current value makes a one-bar window return it.
 			xMax = Input[0];
-			// Running maximum growing one bar back per step. Example: 5, 7, 6 from newest back
-			// give 5, 7, 7.
-			for (int index = 0; index < Period; index++) {
+			// Running maximum growing one bar back per step, over the bars there are. Example:
+			// 5, 7, 6 from newest back give 5, 7, 7.
+			for (int index = 0; index < Math.Min(Period, CurrentBar + 1); index++) {
 				Debug.Assert (currentBar == CurrentBar);
 				if (Input[index] > xMax)
 					xMax = Input[index];
-				series.Set(currentBar - index, xMax);
+				series.Set(xMax);
 			}
-			// From 2 × Period bars on, the larger of series[0] and series[Period]; before that
-			// series[0].
-			if (CurrentBar >= (2 * Period))
-				Value.Set(System.Math.Max (series[0], series[Period]));
-			else
-				Value.Set(series[0]);
+			Value.Set(series[0]);
 
 			#endregion
 		}

@@ -43,20 +43,15 @@ namespace NinjaTrader.Indicator
 
 			// Starting from the current value makes a one-bar window return it.
 			xMin = Input[0];
-			// Running minimum growing one bar back per step. Example: 5, 3, 4 from newest back
-			// give 5, 3, 3.
-			for (int index = 0; index < Period; index++) {
+			// Running minimum growing one bar back per step, over the bars there are. Example:
+			// 5, 3, 4 from newest back give 5, 3, 3.
+			for (int index = 0; index < Math.Min(Period, CurrentBar + 1); index++) {
 				Debug.Assert (currentBar == CurrentBar);
 				if (Input[index] < xMin)
 					xMin = Input[index];
-				series.Set(currentBar - index, xMin);
+				series.Set(xMin);
 			}
-			// From 2 × Period bars on, the smaller of series[0] and series[Period]; before that
-			// series[0].
-			if (CurrentBar >= (2 * Period))
-				Value.Set(System.Math.Min (series[0], series[Period]));
-			else
-				Value.Set (series[0]);
+			Value.Set(series[0]);
 
 			#endregion
 		}

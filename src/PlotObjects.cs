@@ -754,6 +754,10 @@ namespace NinjaTrader.Indicator
 			this.barInfo = new BarsInfo(ind);
 	    }
 	    
+      	/// Creates new PlotObjects on the indicator's chart
+      	internal PlotObjects(Indicator ind) : this(ind, ind.ChartControl)
+      	{
+      	}
 	    
   	    internal PlotObjects(IBarInfo barInfo, ChartControl chartControl)
   	    {

@@ -139,6 +139,7 @@ namespace NinjaTrader.Indicator
 				RDataSeries.Set((( HighestH - Low[i]) / (HighestH-LowestL)) *-100);
 
                 PctRSeries.Set(WMA(RDataSeries, smooth)[0]);
+                Neutral.Set(PctRSeries[0]);
 
 				// The stochastic part waits for both look-backs: (13 - 1) + (21 - 1) = 32 bars by
 				// default.
@@ -163,6 +164,8 @@ namespace NinjaTrader.Indicator
 					DPctKDataSeries.Set(DStoch(stochLen));
 
 					StochValSeries.Set(StochValue);
+					if (ShowStoch)
+						Stoch.Set(StochValue);
 
 					switch (this.BarsPeriod.Id)
 					{

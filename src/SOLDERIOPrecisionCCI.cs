@@ -180,7 +180,7 @@ namespace NinjaTrader.Indicator
 				// SignalLine is just HMA(TriggerLine)[0] of the price series.
 				for (y=0; y<= p2_SignalLine-1; y++)
 				{
-					cciAvgRaw = HullMovingAverage( p3_TriggerLine ).Value[0];
+					cciAvgRaw = HMA( p3_TriggerLine ).Value[0];
 					cciAvg = cciAvg + cciAvgRaw;
 					
 				}

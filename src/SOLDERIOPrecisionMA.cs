@@ -79,9 +79,9 @@ namespace NinjaTrader.Indicator
 			//
 			if ( CalculateOnBarClose   == true ) 
 			{
-				// Repeats the previous value when the primary series is on the same bar. This
-				// keeps the Get(1) slope tests from reading an unset slot.
-				if (CurrentBars[0] == CurrentBar)
+				// Repeats the previous value when the primary series is on another bar than this
+				// one, on a chart of more than one series.
+				if (CurrentBars[0] != CurrentBar)
 				{
 					MADataSeries.Set (MADataSeries [1]);
 					return;
@@ -155,7 +155,7 @@ namespace NinjaTrader.Indicator
 								//	       "  HMA - Hull MA : 
 								if ( p1_MAType == BWTPMA_MAType.HullMA )
 								{
-									MADataSeries.Set(HullMovingAverage(length).Value[0]);
+									MADataSeries.Set(HMA(length).Value[0]);
 								}
 								else
 									//	       H   EMA - Standard MA : 
@@ -179,9 +179,9 @@ namespace NinjaTrader.Indicator
 												//           WilderMA - Welles Wilder Smoothing Method of MA Calculation :M Standard MA is calculated 
 												if ( p1_MAType == BWTPMA_MAType.WilderMA )
 												{
-													// This uses WeightedMA, not a Wilder smoothing
+													// This uses WMA, not a Wilder smoothing
 													// function.
-													MADataSeries.Set(WeightedMA(length).Value[0]);
+													MADataSeries.Set(WMA(length).Value[0]);
 												}
 												else
 													//           WMA - Linear Weighted Moving Average : current period values are weighted more than prior period values. 
@@ -222,12 +222,14 @@ namespace NinjaTrader.Indicator
 			{
 				if ( MADataSeries.Get(0) > MADataSeries.Get(1) )
 				{ 	
+					UpDot.Set(MADataSeries.Get(0));
 					SetDefaultPlot(PlotColors[0][0], Values[0].Get(0), 	Values[1].Get(0));
 				
 				}
 				
 				if ( MADataSeries.Get(0) < MADataSeries.Get(1) )
 				{ 	
+					DnDot.Set(MADataSeries.Get(0));
 					SetDefaultPlot(PlotColors[1][0], Values[0].Get(0), 	Values[1].Get(0));
 				
 				}
@@ -239,14 +241,17 @@ namespace NinjaTrader.Indicator
 			
 			if 		(MADataSeries.Get(0) > MADataSeries.Get(1))	
 			{
+				RisingPlot.Set(MADataSeries.Get(0));
 				{ 	SetDefaultPlot(PlotColors[4][0], Values[3].Get(0), Values[4].Get(0)); }
 			}
 			else 	if (MADataSeries.Get(0) < MADataSeries.Get(1))	
 			{  	
+				FallingPlot.Set(MADataSeries.Get(0));
 				{	SetDefaultPlot(PlotColors[3][0], Values[3].Get(0), Values[4].Get(0)); }
 			}
 			else 
 			{ 	
+				NeutralPlot.Set(MADataSeries.Get(0));
 				{	SetDefaultPlot(PlotColors[2][0], Values[3].Get(0), Values[4].Get(0)); }
 			};
 			
@@ -311,6 +316,28 @@ namespace NinjaTrader.Indicator
 		
 		#endregion
 
+		#region VariableMA
+        /// <summary> 
+        /// Return a Volatility Adjusted MovingAverage of Close of length iPeriod: an EMA whose
+        /// factor is scaled by the short over the long volatility (StdDev over iPeriod and
+        /// 2 * iPeriod bars), so it follows price faster when it moves more than usual.
+        /// </summary> 
+        /// 
+        /// <param name="iPeriod"> The iPeriod period. </param> 
+        public double VariableMA(int iPeriod)
+        {
+            // The first bar starts from AvgPrice, as PMA does.
+            if ( CurrentBar == (length -1) )
+                return AvgPrice();
+
+            double longDev = StdDev(Close, 2 * iPeriod)[0];
+            double ratio = longDev > 0 ? StdDev(Close, iPeriod)[0] / longDev : 1;
+            double alpha = Math.Min(1, ratio * 2.0 / (1 + iPeriod));
+
+            return MADataSeries[1] + alpha * (Close[0] - MADataSeries[1]);
+        }
+		#endregion
+
         #region AMA
         /// <summary> 
         /// Return a Adaptive MovingAverage of the input series of length iPeriod. 
@@ -329,12 +356,12 @@ namespace NinjaTrader.Indicator
             // Every Set call overwrites the same bar-0 slot of myTempDataSeries. Each calculation
             // below sees only the last value written, Close[3].
             myTempDataSeries.Set(Close[0]);
-            SimpleMovingAverage SMAPMA001 = new SimpleMovingAverage(myTempDataSeries, 3);
+            SMA SMAPMA001 = SMA(myTempDataSeries, 3);
 
             double MAPrecisionFASTAlpha = SMAPMA001[0];
 
             myTempDataSeries.Set(Close[0]);
-            SimpleMovingAverage SMAPMA002 = new SimpleMovingAverage(myTempDataSeries, 5);
+            SMA SMAPMA002 = SMA(myTempDataSeries, 5);
 
             double MAPrecisionSlowAlpha = SMAPMA002[0];
 
@@ -342,7 +369,7 @@ namespace NinjaTrader.Indicator
             Momentum MAROC = Momentum(myTempDataSeries, 3);
 
             myTempDataSeries.Set(Math.Abs(Close[1] - Close[0]));
-            Sum SMAF001 = new Sum(myTempDataSeries, 3);
+            Sum SMAF001 = Sum(myTempDataSeries, 3);
 
             myTempDataSeries.Set(Close[3]);
             Momentum SMAF002 = Momentum(myTempDataSeries, 3);

@@ -85,13 +85,14 @@ namespace NinjaTrader.Indicator
 		VLC = new DataSeries(this);
 		VolUp = new DataSeries(this);
 		VolDown = new DataSeries(this);
-		Value4Series = new DataSeries(this);
-		Value5Series = new DataSeries(this);
-		H_L = new DataSeries(this);
-		SOLDERIOMom = new DataSeries(this);
+		// The volume stop components are the plots Value4 to SOLDERIO_Mom.
+		Value4Series = Values[4];
+		Value5Series = Values[5];
+		H_L = Values[7];
+		SOLDERIOMom = Values[8];
 		Stop = new DataSeries(this);		
 
-		AvgSeries = new DataSeries(this);
+		AvgSeries = Values[6];
 		
     }
     	

@@ -61,14 +61,10 @@ namespace NinjaTrader.Indicator
 
 				// The bar must not move while the series is filled.
 				Debug.Assert (currentBar == CurrentBar);
-				series.Set(currentBar - index, Math.Sqrt(sumDiff / Period));
+				series.Set(index, Math.Sqrt(sumDiff / Period));
 			}
-			// From 2 × Period bars on, the output averages series[0] and series[Period]; before
-			// that it is series[0] alone.
-			if (CurrentBar >= (2 * Period))
-				Value.Set( (series[0] + series[Period]) / 2.0);
-			else
-				Value.Set (series[0]);
+			// series[index] holds the window starting index bars back; the output is the newest.
+			Value.Set(series[0]);
 			#endregion
 		}
 
