@@ -142,7 +142,8 @@ namespace NinjaTrader.Indicator
 									graphics.DrawLine(pen, last, point);
 								break;
 							case PlotStyle.Dot:
-								graphics.FillEllipse(new SolidBrush(pen.Color), point.X - 2, point.Y - 2, 4, 4);
+								using (SolidBrush brush = new SolidBrush(pen.Color))
+									graphics.FillEllipse(brush, point.X - 2, point.Y - 2, 4, 4);
 								break;
 							case PlotStyle.Bar:
 								graphics.DrawLine(pen, point.X, ToY(Math.Max(min, Math.Min(max, 0)), bounds, min, max), point.X, point.Y);
