@@ -77,6 +77,11 @@ namespace NinjaTrader.Indicator
 			Volume = new DataSeries(this, bar => bars.List[bar].Volume);
 			Median = new DataSeries(this, bar => (bars.List[bar].High + bars.List[bar].Low) / 2);
 			TypicalPrice = new DataSeries(this, bar => (bars.List[bar].High + bars.List[bar].Low + bars.List[bar].Close) / 3);
+			Opens = new DataSeries[] { Open };
+			Highs = new DataSeries[] { High };
+			Lows = new DataSeries[] { Low };
+			Closes = new DataSeries[] { Close };
+			Volumes = new DataSeries[] { Volume };
 			UpTicks = new DataSeries(this, bar => bars.List[bar].UpTicks);
 			DownTicks = new DataSeries(this, bar => bars.List[bar].DownTicks);
 			UpDownTicksEqual = new DataSeries(this, bar => bars.List[bar].UpTicks == bars.List[bar].DownTicks ? bars.List[bar].LastDirection : 0);
@@ -237,30 +242,11 @@ namespace NinjaTrader.Indicator
 		public DataSeries Median { get; private set; }
 		public DataSeries TypicalPrice { get; private set; }
 
-		public DataSeries[] Opens
-		{
-			get { return new DataSeries[] { Open }; }
-		}
-
-		public DataSeries[] Highs
-		{
-			get { return new DataSeries[] { High }; }
-		}
-
-		public DataSeries[] Lows
-		{
-			get { return new DataSeries[] { Low }; }
-		}
-
-		public DataSeries[] Closes
-		{
-			get { return new DataSeries[] { Close }; }
-		}
-
-		public DataSeries[] Volumes
-		{
-			get { return new DataSeries[] { Volume }; }
-		}
+		public DataSeries[] Opens { get; private set; }
+		public DataSeries[] Highs { get; private set; }
+		public DataSeries[] Lows { get; private set; }
+		public DataSeries[] Closes { get; private set; }
+		public DataSeries[] Volumes { get; private set; }
 
 		/// <summary>
 		/// Per bar, the trades that rose against the trade before.
