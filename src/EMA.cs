@@ -39,9 +39,9 @@ namespace NinjaTrader.Indicator
 			if(Period == 0)
 				return;
 			
-			// Smoothing factor is 2 / (1 + Period): 14 gives about 0.133, and 1 gives 1, so the
-			// output equals the input.
-			Value.Set((Input[0] * (2.0/(1 + Period))) + (Value[1] * (1 - (2.0/(1 + Period)))));
+			// The first bar starts at the input. Smoothing factor is 2 / (1 + Period): 14 gives
+			// about 0.133, and 1 gives 1, so the output equals the input.
+			Value.Set(CurrentBar == 0 ? Input[0] : (Input[0] * (2.0/(1 + Period))) + (Value[1] * (1 - (2.0/(1 + Period)))));
 		}
 
 		#region Properties

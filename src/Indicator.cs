@@ -42,7 +42,8 @@ namespace NinjaTrader.Indicator
 		public DEMA DEMA(int period) { return Study(Input, period, () => new DEMA { Period = period }); }
 		public EMA EMA(int period) { return EMA(Input, period); }
 		public EMA EMA(IDataSeries input, int period) { return Study(input, period, () => new EMA { Period = period }); }
-		public HMA HMA(int period) { return Study(Input, period, () => new HMA { Period = period }); }
+		public HMA HMA(int period) { return HMA(Input, period); }
+		public HMA HMA(IDataSeries input, int period) { return Study(input, period, () => new HMA { Period = period }); }
 		public MAX MAX(IDataSeries input, int period) { return Study(input, period, () => new MAX { Period = period }); }
 		public MIN MIN(IDataSeries input, int period) { return Study(input, period, () => new MIN { Period = period }); }
 		public Momentum Momentum(IDataSeries input, int period) { return Study(input, period, () => new Momentum { Period = period }); }
@@ -103,21 +104,22 @@ namespace NinjaTrader.Indicator
 			}
 		}
 
-		private void PrintDrawn(string what, string tag, int barsAgo, double y)
+		/// <summary>
+		/// Prints the object as drawn: the bar it is kept at, and its price.
+		/// </summary>
+		private void PrintDrawn(string what, string tag, PlotObjects.PlotObject drawn, double y)
 		{
-			Print(string.Format(CultureInfo.InvariantCulture, "bar {0} draw {1} {2} at bar {3}, {4}", CurrentBar, what, tag, CurrentBar - barsAgo, y));
+			Print(string.Format(CultureInfo.InvariantCulture, "bar {0} draw {1} {2} at bar {3}, {4}", CurrentBar, what, tag, drawn.barIdx, y));
 		}
 
 		protected void DrawLine(string tag, int startBarsAgo, double startY, int endBarsAgo, double endY, Color color)
 		{
-			Objects.DrawLine(tag, startBarsAgo, startY, endBarsAgo, endY, color);
-			PrintDrawn("line", tag, startBarsAgo, startY);
+			PrintDrawn("line", tag, Objects.DrawLine(tag, startBarsAgo, startY, endBarsAgo, endY, color), startY);
 		}
 
 		protected void DrawText(string tag, string text, int barsAgo, double y, Color color)
 		{
-			Objects.DrawText(tag, text, barsAgo, y, color);
-			PrintDrawn("text \"" + text + "\"", tag, barsAgo, y);
+			PrintDrawn("text \"" + text + "\"", tag, Objects.DrawText(tag, text, barsAgo, y, color), y);
 		}
 
 		/// <summary>
@@ -125,8 +127,7 @@ namespace NinjaTrader.Indicator
 		/// </summary>
 		protected void DrawDiamond(string tag, bool autoScale, int barsAgo, double y, Color color)
 		{
-			Objects.DrawDiamond(tag, barsAgo, y, color);
-			PrintDrawn("diamond", tag, barsAgo, y);
+			PrintDrawn("diamond", tag, Objects.DrawDiamond(tag, barsAgo, y, color), y);
 		}
 
 		public override void Plot(Graphics graphics, Rectangle bounds, double min, double max)

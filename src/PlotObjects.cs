@@ -19,8 +19,8 @@ namespace NinjaTrader.Indicator
 		public abstract class PlotObject
 		{
 			/// <summary>
-			/// barIdx is read by X through FutureAdjustedBarNo: zero or above counts back from
-			/// CurrentBar + 1, below zero counts forward past CurrentBar.
+			/// barIdx is read by X through FutureAdjustedBarNo: zero or above is the bar's number on
+			/// the chart, below zero counts forward past CurrentBar.
 			/// </summary>
 			internal string				tag;
 			internal int				barIdx;
@@ -112,10 +112,9 @@ namespace NinjaTrader.Indicator
 			/// <param name="barNo">barno for wich z y depended value is to calculate</param>
 			protected int GetXPos(int barNo)
 			{
-				// Bar numbers are taken relative to CurrentBar, shifted half a slot left and
-				// scaled by bounds.Width / BarSpace. Example: X 0, Width 600, BarSpace 6 and a
-				// barNo one above CurrentBar give 50.
-				return (int)((bounds.X + (barNo - plotObjects.CurrentBar - .5f) * ((float)bounds.Width / plotObjects.chartControl.BarSpace)));
+				// The middle of the bar's slot, counted from the first painted bar, BarSpace pixels
+				// a bar. Example: X 0, BarSpace 6 and a barNo one above FirstBarPainted give 9.
+				return (int)((bounds.X + (barNo - plotObjects.chartControl.FirstBarPainted + .5f) * plotObjects.chartControl.BarSpace));
 			}
 
 			/// <summary>
@@ -131,9 +130,9 @@ namespace NinjaTrader.Indicator
 				
 				// remap to rightmost space bars 
 				if (barIdx >= 0)
-					return plotObjects.CurrentBar + 1 - barIdx;
+					return barIdx;
 				
-				// Example with CurrentBar 100: an index of 3 maps to 98 above, and -3 maps to 103
+				// Example with CurrentBar 100: an index of 3 stays 3 above, and -3 maps to 103
 				// here.
 				return plotObjects.CurrentBar - barIdx;
 			}
@@ -635,6 +634,17 @@ namespace NinjaTrader.Indicator
                 // by -2.
                 yOffset = (plotObjects.CurrentBar - barIdx) % 2 == 0 ? 2 : -2;
             }
+
+			internal override void DoPlot(Graphics graphics)
+			{
+				// Corners 4 pixels above, right of, below and left of the price.
+				pointArray = new Point[]{
+										new Point(X, Y - 4),
+										new Point(X + 4, Y),
+										new Point(X, Y + 4),
+										new Point(X - 4, Y)};
+				base.DoPlot(graphics);
+			}
 		}
 		
 		internal class TriangleMarker : Marker
@@ -827,12 +837,11 @@ namespace NinjaTrader.Indicator
 		}
 		
 		/// <summary>
-		/// Example with CurrentBar 100 and the indicator on bar 105: the translation gives 5, so 3
-		/// bars ago becomes 98.
+		/// Example with the indicator on bar 105: 3 bars ago becomes bar 102.
 		/// </summary>
 		internal int ToBars(int barsAgo)
 		{
-			return CurrentBar - (barInfo.TranslateBarNo(CurrentBar) - barsAgo);
+			return barInfo.TranslateBarNo(barsAgo);
 		}
 
 		internal Line DrawLine(string tag, int startBarsAgo, double startY, int endBarsAgo, double endY, Color color)

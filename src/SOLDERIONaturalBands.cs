@@ -69,11 +69,11 @@ namespace NinjaTrader.Indicator
 				pxStDev = Math.Abs(this.yBand_ATRs * ATR(AvgLen)[0]);
 				//Bands are the size of the StDev from the Moving Average
 				pHigh = SOLDERIO_MAvg(Median[0],AvgLen) + pStDev;
-				// These outer bands sit on the raw median rather than the average and also use the
-				// x width.
-				pxtHigh = Median[0] + pStDev;
+				// These outer bands sit on the raw median rather than the average and use the y
+				// width.
+				pxtHigh = Median[0] + pxStDev;
 				pLow = SOLDERIO_MAvg(Median[0],AvgLen) - pStDev;
-				pxtLow = Median[0] - pStDev;
+				pxtLow = Median[0] - pxStDev;
 				
 				//Draw bands
 				pHiBand.Set(pHigh);

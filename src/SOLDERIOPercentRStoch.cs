@@ -149,11 +149,10 @@ namespace NinjaTrader.Indicator
 					
 					i = 0;
 
-					// Both extremes here are taken over Low with the smooth period, not over the
-					// %R series.
-					HighestH = HHighest(((DataSeries)Low), smooth);
+					// Both extremes here are taken over the %R series with the smooth period.
+					HighestH = HHighest(PctRSeries, smooth);
 
-					LowestL = LLowest(((DataSeries)Low), smooth);
+					LowestL = LLowest(PctRSeries, smooth);
 
 					myTempValSeries.Set(PctRSeries[0]);
 

@@ -177,10 +177,10 @@ namespace NinjaTrader.Indicator
 		  	else 
 			{
 				// Each pass reads the same current HMA value, so the loop sum divided by
-				// SignalLine is just HMA(TriggerLine)[0] of the price series.
+				// SignalLine is just the Hull average over TriggerLine bars of CCI(TriggerLine).
 				for (y=0; y<= p2_SignalLine-1; y++)
 				{
-					cciAvgRaw = HMA( p3_TriggerLine ).Value[0];
+					cciAvgRaw = HMA( CCI(p3_TriggerLine), p3_TriggerLine ).Value[0];
 					cciAvg = cciAvg + cciAvgRaw;
 					
 				}

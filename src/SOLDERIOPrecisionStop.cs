@@ -241,7 +241,7 @@ namespace NinjaTrader.Indicator
     	// reset to 0 on every bar.
     	double level = 10*SOLDERIOMom[0];    	
     	H_L.Set(0.0);
-		if (High[0] < level && Low[0] > level)
+		if (High[0] > level && Low[0] < level)
 			H_L.Set(level);					
     	
     	// The stop sits one quarter of the way up the bar. High 104 and low 100 give 101. Level7

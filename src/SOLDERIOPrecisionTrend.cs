@@ -125,9 +125,8 @@ namespace NinjaTrader.Indicator
 	         
 	string FormatPrice(double price)
 	{
-		// The format is built from the string form of 2.2, so the digit count comes from that text
-		// and not from the instrument's tick size.
-		return string.Format("{0:" + (2.2).ToString("g") + "}", price);
+		// Two decimals, whatever the instrument's tick size.
+		return price.ToString("f2");
 	}
 
 	#endregion
@@ -151,9 +150,8 @@ namespace NinjaTrader.Indicator
 		if (FirstTickOfBar)
 			Trend.Set(Trend[1]);
 		
-		// x stays 0 unless the level lies strictly inside the bar. In that case the close is above
-		// 0 and the tests below set the trend to 1.
-		if (High[0] < level && Low[0] > level)
+		// x stays 0 unless the level lies strictly inside the bar.
+		if (High[0] > level && Low[0] < level)
 			x = level;
 
 	    // PLOT MAIN INDICATOR

@@ -112,8 +112,7 @@ namespace NinjaTrader.Indicator
             // sTVI is net volume for the bar (up minus down). It feeds the smoothing in getTVI.
             sTVI.Set(UpVolume - DnVolume);
 			 
-			// Only m_S is used; getTVI smooths sTVI twice with the same length, so m_R has no
-			// effect.
+			// getTVI smooths sTVI twice: over m_R, then over m_S.
 			pTVI.Set(getTVI(m_R, m_S));
 			pSigLine.Set(getDWAverage(pTVI, m_SigLen,1));
 			// A cross upward counts only below the zero line and a cross downward only above it.
@@ -182,7 +181,7 @@ namespace NinjaTrader.Indicator
 		
 		private double getTVI(int r, int s)
         {
-            return EMA(EMA(sTVI, s), s)[0];
+            return EMA(EMA(sTVI, r), s)[0];
         }
 		
 		private double getDWAverage(DataSeries PriceSeries, int r, int offSet)

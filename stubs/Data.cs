@@ -20,7 +20,7 @@ namespace NinjaTrader.Data
 
 	/// <summary>
 	/// Values kept per bar of the owner's chart and read by bars ago from the owner's current
-	/// bar. A bar never set, and a bar before the first, reads 0.
+	/// bar. A bar never set reads 0, and a bar before the first reads as the first bar.
 	/// </summary>
 	public class DataSeries : IDataSeries
 	{
@@ -57,7 +57,7 @@ namespace NinjaTrader.Data
 
 		public double Get(int barsAgo)
 		{
-			int bar = owner.CurrentBar - barsAgo;
+			int bar = Math.Max(0, owner.CurrentBar - barsAgo);
 			if (source != null)
 				return bar >= 0 && bar < owner.Bars.Count ? source(bar) : 0;
 			return bar >= 0 && bar < values.Count ? values[bar] : 0;

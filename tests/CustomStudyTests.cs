@@ -38,12 +38,15 @@ namespace Tests
 		public void NaturalBandsSitAtTheAtrMultipleAroundTheMedian()
 		{
 			SOLDERIONaturalBands bands = new SOLDERIONaturalBands();
-			Run(bands, Bars(new[] { 10.0, 12 }, new[] { 13.0, 11 }));
+			Run(bands, Bars(new[] { 10.0, 12 }, new[] { 13.0, 11 }), () => bands.yBandATR = 1);
 
-			// Median 12 and a true range of 2 give bands 3 * 2 away, and the mid band halfway.
+			// Median 12 and a true range of 2 give the x bands 3 * 2 away, the y bands 1 * 2 away,
+			// and the mid band halfway between the low y band and the high x band.
 			Assert.Equal(18, bands.pHiBand[0]);
 			Assert.Equal(6, bands.pLoBand[0]);
-			Assert.Equal(12, bands.pMidBandSingle[0]);
+			Assert.Equal(14, bands.pxtHiBand[0]);
+			Assert.Equal(10, bands.pxtLoBand[0]);
+			Assert.Equal(14, bands.pMidBandSingle[0]);
 			Assert.False(bands.pHiBand.ContainsValue(1));
 		}
 
@@ -53,10 +56,10 @@ namespace Tests
 			SOLDERIONaturalBands bands = new SOLDERIONaturalBands();
 			Run(bands, Bars(new[] { 10.0, 12 }, new[] { 13.0, 11 }, new[] { 15.0, 17 }, new[] { 16.0, 14 }), () => bands.pShowMidBandColors = true);
 
-			// Mid bands 12, 16, 15 on bars 1 to 3.
+			// Mid bands 13, 19, 16.5 on bars 1 to 3.
 			Assert.Equal(new[] { false, true, false, true }, new[] { 3, 2, 1, 0 }.Select(bands.pMidBandFalling.ContainsValue));
 			Assert.Equal(new[] { false, false, true, false }, new[] { 3, 2, 1, 0 }.Select(bands.pMidBandRising.ContainsValue));
-			Assert.Equal(new[] { 0, 12.0, 16, 15 }, History(bands.pMidBandFalling).Zip(History(bands.pMidBandRising), (f, r) => f + r));
+			Assert.Equal(new[] { 0, 13.0, 19, 16.5 }, History(bands.pMidBandFalling).Zip(History(bands.pMidBandRising), (f, r) => f + r));
 			Assert.False(bands.pMidBandSingle.ContainsValue(1));
 		}
 
@@ -94,6 +97,8 @@ namespace Tests
 			Assert.True(study.Stoch.ContainsValue(0));
 			Assert.False(study.Stoch.ContainsValue(study.CurrentBar - 31));
 			Assert.True(study.Stoch.ContainsValue(study.CurrentBar - 32));
+			// The %R placed between its own extremes; a flat window gives NaN.
+			Assert.All(History(study.Stoch).Skip(32), value => Assert.True(double.IsNaN(value) || value >= 0 && value <= 100, value.ToString()));
 		}
 
 		[Fact]
@@ -107,6 +112,8 @@ namespace Tests
 			for (int barsAgo = 0; barsAgo <= study.CurrentBar - 26; barsAgo++)
 				Assert.Equal(cci[barsAgo] * 2.4, study.CCILine[barsAgo], 9);
 			Assert.False(study.CCILine.ContainsValue(study.CurrentBar - 25));
+			// The average and the histogram stay on the CCI's scale, far from the price.
+			Assert.All(History(study.CCIAvg).Concat(History(study.Values[8])), value => Assert.InRange(value, -1000, 1000));
 		}
 
 		/// <summary>
@@ -230,9 +237,25 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void PrecisionStopMarksEachTurnWithASoundAndALineFromTheBarBefore()
+		{
+			SOLDERIOPrecisionStop stop = new SOLDERIOPrecisionStop();
+			string printed = Run(stop, SampleTicks, () => stop.p4_Sensitivity = -2);
+
+			int[] sounds = BarsPrinting(printed, "sound DING.WAV");
+			Assert.NotEmpty(sounds);
+			Assert.Equal(sounds, BarsPrinting(printed, "draw line"));
+			foreach (Match line in Regex.Matches(printed, @"^bar (\d+) draw line SignalLine(\d+) at bar (\d+),", RegexOptions.Multiline))
+			{
+				Assert.Equal(line.Groups[1].Value, line.Groups[2].Value);
+				Assert.Equal(int.Parse(line.Groups[1].Value) - 1, int.Parse(line.Groups[3].Value));
+			}
+		}
+
 		[Theory]
 		[InlineData(false, "diamond Buy35")]
-		[InlineData(true, "text \"Buy @")]
+		[InlineData(true, "text \"Buy @ 4491.19\"")]
 		public void PrecisionTrendMarksTheTurnOnTheChart(bool showText, string drawn)
 		{
 			SOLDERIOPrecisionTrend trend = new SOLDERIOPrecisionTrend();
@@ -248,14 +271,37 @@ namespace Tests
 		}
 
 		[Fact]
+		public void PrecisionTrendTurnsOnTheLevelInsideTheBar()
+		{
+			SOLDERIOPrecisionTrend trend = new SOLDERIOPrecisionTrend();
+			// Bars from 10 to 45 of volume 30, closing at 40 and 15 in turn: the level is 10 * 2.3
+			// times the volume over the 30-bar average of the input, the close, 27.5.
+			Run(trend, Bars(Enumerable.Range(0, 40).Select(bar => new[] { 10.0, 45, bar % 2 == 0 ? 40 : 15 }).ToArray()));
+
+			Assert.Equal(new[] { -1.0, 1, -1, 1, -1 }, History(trend.TrendPrice).Skip(35));
+			for (int barsAgo = 0; barsAgo < 5; barsAgo++)
+				Assert.Equal(23 * 30 / 27.5, trend.Values[0][barsAgo] + trend.Values[1][barsAgo], 9);
+		}
+
+		[Fact]
 		public void TickVolumeStartsFromHalfTheVolumeSignedByTheCandle()
 		{
 			SOLDERIOTickVolume tvi = new SOLDERIOTickVolume();
 			// Trades of 10 each: 100 then 99 ends the first bar down, 99 then 101 the second up.
-			Run(tvi, Bars(new[] { 100.0, 99 }, new[] { 99.0, 101 }), () => tvi.m_S = 1);
+			string ticks = Bars(new[] { 100.0, 99 }, new[] { 99.0, 101 });
+			Run(tvi, ticks, () => tvi.m_R = tvi.m_S = 1);
 
 			// First tick of a bar +5, then the whole bar's 20 halved and signed: 5 - 10 and 5 + 10.
 			Assert.Equal(new[] { -5.0, 15 }, History(tvi.pTVI));
+
+			// Averaged over 3 bars first, the 15 meets the -5 halfway.
+			SOLDERIOTickVolume averaged = new SOLDERIOTickVolume();
+			Run(averaged, ticks, () =>
+			{
+				averaged.m_R = 3;
+				averaged.m_S = 1;
+			});
+			Assert.Equal(5, averaged.pTVI[0]);
 		}
 	}
 }

@@ -9,13 +9,13 @@ namespace Tests
 	public class StockStudyTests
 	{
 		[Fact]
-		public void EmaWeighsTheCloseByTwoOverPeriodPlusOneAndRecomputesOnEachTick()
+		public void EmaStartsAtTheFirstCloseThenWeighsByTwoOverPeriodPlusOneOnEachTick()
 		{
 			EMA ema = new EMA();
 			// The second bar trades 20, then 30: only its last price counts.
 			Run(ema, Bars(new[] { 10.0 }, new[] { 20.0, 30.0 }), () => ema.Period = 3);
 
-			Assert.Equal(new[] { 5.0, 17.5 }, History(ema));
+			Assert.Equal(new[] { 10.0, 20.0 }, History(ema));
 		}
 
 		[Fact]
@@ -76,6 +76,9 @@ namespace Tests
 			Run(stdDev, Closes(closes), () => stdDev.Period = 3);
 
 			double[] history = History(stdDev);
+			// Bars before the first read as the first: 2, 1, 1 on bar 1.
+			Assert.Equal(0, history[0]);
+			Assert.Equal(Math.Sqrt(2.0 / 9), history[1], 9);
 			Assert.Equal(Math.Sqrt(2.0 / 3), history[2], 9);
 			for (int bar = 3; bar < closes.Length; bar++)
 			{
@@ -119,13 +122,13 @@ namespace Tests
 			Run(cci, Closes(1, 2, 4), () => cci.Period = 3);
 			Assert.Equal(100, cci[0], 9);
 
-			// From 10 with factor 0.5 the EMAs of EMAs give 5, 2.5 and 1.25.
+			// 10, 20 with factor 0.5: the EMA gives 15, its EMA 12.5 and that one's 11.25.
 			DEMA dema = new DEMA();
-			Run(dema, Closes(10), () => dema.Period = 3);
-			Assert.Equal(7.5, dema[0], 9);
+			Run(dema, Closes(10, 20), () => dema.Period = 3);
+			Assert.Equal(17.5, dema[0], 9);
 			TEMA tema = new TEMA();
-			Run(tema, Closes(10), () => tema.Period = 3);
-			Assert.Equal(8.75, tema[0], 9);
+			Run(tema, Closes(10, 20), () => tema.Period = 3);
+			Assert.Equal(18.75, tema[0], 9);
 		}
 	}
 }
