@@ -59,8 +59,8 @@ namespace NinjaTrader.Data
 		{
 			int bar = Math.Max(0, owner.CurrentBar - barsAgo);
 			if (source != null)
-				return bar >= 0 && bar < owner.Bars.Count ? source(bar) : 0;
-			return bar >= 0 && bar < values.Count ? values[bar] : 0;
+				return bar < owner.Bars.Count ? source(bar) : 0;
+			return bar < values.Count ? values[bar] : 0;
 		}
 
 		public bool ContainsValue(int barsAgo)
