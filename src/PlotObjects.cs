@@ -64,8 +64,8 @@ namespace NinjaTrader.Indicator
 			}
 
 			/// <summary>
-			/// Create runs on every call until the override sets created; PlotShape, FillShape and
-			/// Text set it, the marker overrides do not.
+			/// Create runs on every call until the override sets created, so each object makes its
+			/// pens and brushes once.
 			/// </summary>
 			internal void DoCreate()
 			{
@@ -123,10 +123,9 @@ namespace NinjaTrader.Indicator
 			/// <param name="barIdx"></param>
 			internal int FutureAdjustedBarNo(int barIdx)
 			{
-				// This moves only the stored field to the last bar; the remap below still uses the
-				// argument that was passed.
+				// A fitted point at bar 0 is mapped at the last bar of the source.
 				if(fitToChart && barIdx == 0)
-					this.barIdx = plotObjects.barInfo.LastBar;
+					barIdx = plotObjects.barInfo.LastBar;
 				
 				// remap to rightmost space bars 
 				if (barIdx >= 0)
@@ -300,11 +299,10 @@ namespace NinjaTrader.Indicator
 			
 			internal override void DoPlot(Graphics graphics)
 			{
-				// Fill comes before the outline so the border stays visible. Width and height are
-				// X2 - X and Y2 - Y, so they turn negative when the end lies left of or above the
-				// start.
-				graphics.FillRectangle(brush, X, Y, X2 - X, Y2 - Y);
-				graphics.DrawRectangle(pen, X, Y, X2 - X, Y2 - Y);
+				// Fill comes before the outline so the border stays visible. The box spans the two
+				// points whichever way round they lie.
+				graphics.FillRectangle(brush, Math.Min(X, X2), Math.Min(Y, Y2), Math.Abs(X2 - X), Math.Abs(Y2 - Y));
+				graphics.DrawRectangle(pen, Math.Min(X, X2), Math.Min(Y, Y2), Math.Abs(X2 - X), Math.Abs(Y2 - Y));
 			}
 
 
@@ -344,7 +342,8 @@ namespace NinjaTrader.Indicator
 
 			private int GetFontY()
 			{
-                return (int)Font.GetHeight(plotObjects.chartControl.CreateGraphics());
+                using (Graphics graphics = plotObjects.chartControl.CreateGraphics())
+                    return (int)Font.GetHeight(graphics);
 			}
 
             /// <summary>
@@ -353,8 +352,11 @@ namespace NinjaTrader.Indicator
             /// </summary>
             internal RectangleF GetBounds(ChartControl chartControl)
             {
-                SizeF size = chartControl.CreateGraphics().MeasureString(text, Font);
-                return new RectangleF(X, Y, size.Width, size.Height);
+                using (Graphics graphics = chartControl.CreateGraphics())
+                {
+                    SizeF size = graphics.MeasureString(text, Font);
+                    return new RectangleF(X, Y, size.Width, size.Height);
+                }
             }
 
 			/// <summary>
@@ -422,8 +424,9 @@ namespace NinjaTrader.Indicator
 				if(TextFont == null)
 					TextFont = plotObjects.chartControl.Font;
 
-		    	// With outline set the shape is filled and then bordered; without a point array
-		    	// only the text is drawn.
+		    	// The whole marker is drawn shifted by its offsets. With outline set the shape is
+		    	// filled and then bordered; without a point array only the text is drawn.
+		    	graphics.TranslateTransform(xOffset, yOffset);
 		    	if(pointArray != null)
 		        {
 		        	if(outline)
@@ -442,6 +445,7 @@ namespace NinjaTrader.Indicator
 				{
 					graphics.DrawString(text, TextFont, textBrush, X, Y, strFormat);	
 				}
+				graphics.TranslateTransform(-xOffset, -yOffset);
 			}
 			
 			internal int Height
@@ -451,7 +455,9 @@ namespace NinjaTrader.Indicator
 					if(TextFont == null)
 						TextFont = plotObjects.chartControl.Font;
 
-					SizeF size = plotObjects.chartControl.CreateGraphics().MeasureString(text, TextFont, width, strFormat);
+					SizeF size;
+					using (Graphics graphics = plotObjects.chartControl.CreateGraphics())
+						size = graphics.MeasureString(text, TextFont, width, strFormat);
 					// Text height plus a gap of one 110th of the plot height. Example: a 550-pixel
 					// plot with 14-pixel text gives 19.
 					return (bounds.Height / 110 + (int)size.Height);
@@ -529,6 +535,7 @@ namespace NinjaTrader.Indicator
 					else
 						yOffset = -5;
 				}
+				created = true;
 			}
 
 			internal override void DoPlot(Graphics graphics)
@@ -592,8 +599,12 @@ namespace NinjaTrader.Indicator
 
 			internal override void DoPlot(Graphics graphics)
 			{
+			    // A dot 2 pixels out from the price each way.
 			    pointArray = new Point[]{	
-			        					new Point(X, Y)};
+			        					new Point(X, Y - 2),
+			        					new Point(X + 2, Y),
+			        					new Point(X, Y + 2),
+			        					new Point(X - 2, Y)};
 			    base.DoPlot(graphics);
 			}
 
@@ -633,6 +644,7 @@ namespace NinjaTrader.Indicator
                 // Diamonds on bars an even distance from the current bar are offset by 2, odd ones
                 // by -2.
                 yOffset = (plotObjects.CurrentBar - barIdx) % 2 == 0 ? 2 : -2;
+                created = true;
             }
 
 			internal override void DoPlot(Graphics graphics)
@@ -658,6 +670,19 @@ namespace NinjaTrader.Indicator
 				yOffset = up ? 2 : -5;
 				pen		= new Pen(color, 1);
 				brush	= new SolidBrush(color);
+				created = true;
+			}
+
+			internal override void DoPlot(Graphics graphics)
+			{
+				// The tip 4 pixels above the price and the base 4 below it, or the other way round
+				// for a downward triangle.
+				int tip = up ? -4 : 4;
+				pointArray = new Point[]{
+										new Point(X, Y + tip),
+										new Point(X + 4, Y - tip),
+										new Point(X - 4, Y - tip)};
+				base.DoPlot(graphics);
 			}
 		}
 		
@@ -1155,7 +1180,7 @@ namespace NinjaTrader.Indicator
 					obj.barIdx = barInfo.LastBar;
 				}
 
-				if(obj.GetType() == typeof(Marker) 
+				if(obj is Marker 
 				   && obj.tag != "GannGrid"
 				   && obj.barIdx >= chartControl.FirstBarPainted 
 				   && obj.barIdx <= chartControl.LastBarPainted)

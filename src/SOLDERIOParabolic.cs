@@ -58,9 +58,6 @@ namespace NinjaTrader.Indicator
 			PlotsConfigurable 			= true;
 			Overlay 					= true;
 
-			pDisplace 					= 0;
-			pSensitivity 				= 2;				// SOLDERIO Sensitivity - Less Noise
-			
 			Sens 						= 50;
 			
 		}
@@ -499,14 +496,14 @@ namespace NinjaTrader.Indicator
 			{
 				if(BarsSinceExit(0) <= pDisplace)
 				{
-                    // Plot 0 is BuyStop and plot 1 is SellStop. In this branch each stop's colour
-                    // is keyed on the other series.
-                    if(BuyStop[0] > 0)
+                    // Plot 0 is BuyStop and plot 1 is SellStop, each shown where its stop is
+                    // positive.
+                    if(SellStop[0] > 0)
                         PlotColors[1][0]= Color.Blue;
                     else
 				        PlotColors[1][0]= Color.Transparent;  //SellStop
                 
-                    if(SellStop[0] > 0)
+                    if(BuyStop[0] > 0)
 					    PlotColors[0][0]= Color.Blue;  //BuyStop
                     else
                         PlotColors[0][0]= Color.Transparent;  //BuyStop

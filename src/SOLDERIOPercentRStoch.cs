@@ -59,13 +59,9 @@ namespace NinjaTrader.Indicator
 			StochValSeries 			= new DataSeries(this);
 			myTempValSeries 		= new DataSeries(this);
 
-			length 					= 21;
-			smooth 					=  3;
-			stochLen 				= 13;
 			OverSold 				= -80;
 			OverBought				= -20;
 			MidLine					= -50;
-			ShowStoch 				= false;
 
 			Overlay 				= false;
 			PriceTypeSupported 		= false;
@@ -128,15 +124,14 @@ namespace NinjaTrader.Indicator
 				i = 0;
 
 
-                // The look-back is length - 1. HHighest then scans only length - 1 bars (i from 0
-                // to Length - 2), so the default window is 20 bars.
-                HighestH = HHighest(((DataSeries)High), length -1);
+                // The window is length bars, 21 by default.
+                HighestH = HHighest(((DataSeries)High), length);
 
-                LowestL = LLowest(((DataSeries)Low), length -1);
+                LowestL = LLowest(((DataSeries)Low), length);
 
-				// This gives -100 when Low equals the highest high and 0 at the lowest low. A flat
-				// window, where HighestH == LowestL, divides by zero and gives NaN or infinity.
-				RDataSeries.Set((( HighestH - Low[i]) / (HighestH-LowestL)) *-100);
+				// This gives 0 when the close is at the highest high and -100 at the lowest low. A
+				// flat window, where HighestH == LowestL, keeps the previous value.
+				RDataSeries.Set(HighestH == LowestL ? RDataSeries[1] : (( HighestH - Close[i]) / (HighestH-LowestL)) *-100);
 
                 PctRSeries.Set(WMA(RDataSeries, smooth)[0]);
                 Neutral.Set(PctRSeries[0]);
@@ -156,7 +151,8 @@ namespace NinjaTrader.Indicator
 
 					myTempValSeries.Set(PctRSeries[0]);
 
-					StochValue = (((myTempValSeries[0] - LowestL) / (HighestH - LowestL)) *100);
+					// A flat %R window keeps the previous value.
+					StochValue = HighestH == LowestL ? StochValSeries[1] : (((myTempValSeries[0] - LowestL) / (HighestH - LowestL)) *100);
 					
 					PctKDataSeries.Set(WMA(((DataSeries)TypicalPrice), 3)[0]);
 
@@ -223,12 +219,9 @@ namespace NinjaTrader.Indicator
 			if (CurrentBar < DStLen)
 				return 0;
 			
-			// Weights 1, 2, 3 and 4 sum to 10. The fourth term is the bar DStLen - 1 back, not bar
-			// 3.
-			double DValueW 		= (1.0 *DPctKDataSeries.Get(0) + 2.0 *DPctKDataSeries.Get(1) + 3.0 *DPctKDataSeries.Get(2) + 4.0 *DPctKDataSeries.Get(DStLen -1)) / 10.0;
-			// The result mixes DValueW with a second pass of the same weighted terms, so the
-			// output is roughly double that average.
-			double DStochKValue	= (DValueW +1.0 *DPctKDataSeries[0] +2.0 *DPctKDataSeries[1] +3.0 *DPctKDataSeries[2] +4.0 *DPctKDataSeries[DStLen -1]) / 10.0;
+			// Weights 1, 2, 3 and 4 on the last four bars of %K sum to 10.
+			double DValueW 		= (1.0 *PctKDataSeries.Get(0) + 2.0 *PctKDataSeries.Get(1) + 3.0 *PctKDataSeries.Get(2) + 4.0 *PctKDataSeries.Get(3)) / 10.0;
+			double DStochKValue	= DValueW;
 			
 			return DStochKValue;
 		}
@@ -245,7 +238,7 @@ namespace NinjaTrader.Indicator
 		{
 			// If there are not enough bars to calculate the indicator
 			// then return. We need 'n' bars to return a 'n' period High.
-			if (CurrentBar < Length)
+			if (CurrentBar < Length - 1)
 				return 0;
 
 			// myHighSeries ends up holding the running maximum for this bar. The loop overwrites
@@ -254,7 +247,7 @@ namespace NinjaTrader.Indicator
 
 			double maximum 	= PriceSeries[0];
 			
-			for (int i = 0; i <= Length -2; i++)
+			for (int i = 0; i <= Length -1; i++)
 			{
 				maximum = Math.Max(maximum, PriceSeries[i]);
 
@@ -276,14 +269,14 @@ namespace NinjaTrader.Indicator
 		{
 			// If there are not enough bars to calculate the indicator
 			// then return. We need 'n' bars to return a 'n' period Low.
-			if (CurrentBar < Length)
+			if (CurrentBar < Length - 1)
 				return 0;
 
 			myLowSeries.Set(0);
 
 			double minimum 	= PriceSeries[0];
 		
-			for (int i = 0; i <= Length  -2; i++)
+			for (int i = 0; i <= Length  -1; i++)
 			{
 				minimum = Math.Min(minimum, PriceSeries[i]);
 

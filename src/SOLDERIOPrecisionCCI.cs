@@ -30,6 +30,8 @@ namespace NinjaTrader.Indicator
         
         private string pSoundAlertFileName  = "alert5.wav";
         private string m_tmpAlertFile = "alert5.wav";
+        // The previous bar's distance of the CCI from its average.
+        private double ciLast = 0;
 
 		#region OnStartUp
 		/// <summary>
@@ -57,19 +59,6 @@ namespace NinjaTrader.Indicator
 			Overlay						= false;
 			CalculateOnBarClose		= true;
 			PaintPriceMarkers			= true;
-			
-			// These assignments go through the p-properties, so they reset whatever was stored in
-			// the backing fields.
-			p1_CCILength        = 13;
-			p3_TriggerLine        = 5;
-			p2_SignalLine        = 13;
-			p4_Sensitivity       = 2.4;
-			p5_ShowCCIAvg        = true;
-			p6_ShowCongestion        = false;
-			p7_ShowDots        = true;
-			p8_ShowFastCCI        = true;
-			
-			p9_SoundAlertFileName = "alert5.wav";
 			
 		}
 		#endregion
@@ -113,7 +102,6 @@ namespace NinjaTrader.Indicator
 			double	cciAvg		 		= 0;
 			double	dif			 		= 0;
 			double	cciAvgRaw	 		= 0;
-			double	ciLast					= 0;
 			double[]	p4_Sens				= new double[2];
 
             p4_Sens[0]  = p4_Sensitivity;
@@ -207,14 +195,13 @@ namespace NinjaTrader.Indicator
 					CCIDotUp.Set(curVal);
 					if (curVal > 100)
 					{
-						// ciLast is a local that is still 0 on every call. This test therefore
-						// checks dif <= 0 rather than comparing with the previous bar.
+						// The distance from the average shrank or held since the previous bar.
 						if ( dif <= ciLast )
 						{
 							PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.White : Color.Transparent;
 							PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.White : Color.Transparent;
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.White : Color.Transparent;
-							CCIFast.Set ( Values[3].Get(0) );
+							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
 							    Values[6].Set(curVal);
 							// Values[8] is the Line100Pos series. The histogram plots 4 and 5 copy
@@ -227,7 +214,7 @@ namespace NinjaTrader.Indicator
 							PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
 							PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
-							CCIFast.Set ( Values[3].Get(0) );
+							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
 							    Values[6].Set(curVal);
 							Values[4].Set(Values[8].Get(0));
@@ -241,7 +228,7 @@ namespace NinjaTrader.Indicator
 							PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.White : Color.Transparent;
 							PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.White : Color.Transparent;
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.White : Color.Transparent;
-							CCIFast.Set ( Values[3].Get(0) );
+							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
 							    Values[6].Set(curVal);
 							Values[4].Set(Values[8].Get(0));
@@ -252,7 +239,7 @@ namespace NinjaTrader.Indicator
 							PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
 							PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
-							CCIFast.Set ( Values[3].Get(0) );
+							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
 							    Values[6].Set(curVal);
 							Values[4].Set(Values[8].Get(0));
@@ -267,8 +254,7 @@ namespace NinjaTrader.Indicator
 				{
 					CCIDotDn.Set(curVal);
 
-					// Values[7] is Line100Neg, which this method never writes.
-					if ( Values[7].Get(0) < -100)
+					if ( curVal < -100)
 					{
 						Values[8].Set( Math.Abs(dif-ciLast));
 
@@ -277,7 +263,7 @@ namespace NinjaTrader.Indicator
 							PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.Yellow : Color.Transparent;
 							PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.Yellow : Color.Transparent;
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Yellow : Color.Transparent;
-							CCIFast.Set ( Values[3].Get(0) );
+							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
 							    Values[6].Set(curVal);
 							Values[4].Set(Values[8].Get(0));
@@ -288,7 +274,7 @@ namespace NinjaTrader.Indicator
 							PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.DodgerBlue : Color.Transparent;
 							PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.DodgerBlue : Color.Transparent;
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.DodgerBlue : Color.Transparent;
-							CCIFast.Set ( Values[3].Get(0) );
+							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
 							    Values[6].Set(curVal);
 							Values[4].Set(Values[8].Get(0));
@@ -304,7 +290,7 @@ namespace NinjaTrader.Indicator
 							PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.Yellow : Color.Transparent;
 							PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.Yellow : Color.Transparent;
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Yellow : Color.Transparent;
-							CCIFast.Set ( Values[3].Get(0) );
+							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
 							    Values[6].Set(curVal);
 							Values[4].Set(Values[8].Get(0));
@@ -315,7 +301,7 @@ namespace NinjaTrader.Indicator
 							PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.DodgerBlue : Color.Transparent;
 							PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.DodgerBlue : Color.Transparent;
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.DodgerBlue : Color.Transparent;
-							CCIFast.Set ( Values[3].Get(0) );
+							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
 							    Values[6].Set(curVal);
 							Values[4].Set(Values[8].Get(0));
@@ -331,7 +317,7 @@ namespace NinjaTrader.Indicator
 						PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
 						PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
 						PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
-						CCIFast.Set ( Values[3].Get(0) );
+						CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 						if(p8_ShowFastCCI == false)
 						    Values[6].Set(curVal);
 						Values[4].Set(Values[8].Get(0));
@@ -343,7 +329,7 @@ namespace NinjaTrader.Indicator
 						PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
 						PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
 						PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
-						CCIFast.Set ( Values[3].Get(0) );
+						CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 						if(p8_ShowFastCCI == false)
 						    Values[6].Set(curVal);
 						Values[4].Set(Values[8].Get(0));
@@ -355,7 +341,7 @@ namespace NinjaTrader.Indicator
 						PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
 						PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
 						PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
-						CCIFast.Set ( Values[3].Get(0) );
+						CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 						if(p8_ShowFastCCI == false)
 						    Values[6].Set(curVal);
 						Values[4].Set(Values[8].Get(0));
@@ -366,7 +352,7 @@ namespace NinjaTrader.Indicator
 						PlotColors[4][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
 						PlotColors[5][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
 						PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
-						CCIFast.Set ( Values[3].Get(0) );
+						CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 						if(p8_ShowFastCCI == false)
 						    Values[6].Set(curVal);
 						Values[4].Set(Values[8].Get(0));
@@ -377,10 +363,9 @@ namespace NinjaTrader.Indicator
 				// CCIAvg
 				CCIAvg.Set(cciAvg);
 
-				// Black is not transparent, so the average stays visible on light chart
-				// backgrounds.
+				// Hidden unless Show CCI Average is on.
 				if ( p5_ShowCCIAvg == false) 
-				    PlotColors[0][0] = Color.Black;
+				    PlotColors[0][0] = Color.Transparent;
 				else 
 				{
 					if (CCIAvg[0] > CCIAvg[1])
@@ -408,38 +393,28 @@ namespace NinjaTrader.Indicator
 				
                         	//  Dots on CCI
                     	
-				if ( p7_ShowDots == true )
+				// The dots keep the CCI the branches above gave them, hidden unless Show Dots is on.
+				if ( p7_ShowDots == false )
 				{
-                    // Values[12] and Values[13] are ZeroLineUp and CCILine. The dot plots receive
-                    // their larger and smaller value.
-                    if ( Values[12][0] > Values[13][0] )
-                    {
-				        Values[1].Set(Values[12][0]);
-                        Values[2].Set(Values[13][0]);
-                    }
-                    else
-                    {
-                        Values[1].Set(Values[13][0]);
-                        Values[2].Set(Values[12][0]);
-                    }
-				}
-				else
-				{
-				    Values[1].Set(Values[12][0]);
-                    Values[2].Set(Values[13][0]);
+				    PlotColors[1][0] = Color.Transparent;
+                    PlotColors[2][0] = Color.Transparent;
 				};
 					
 				// Line 100 Neg
-				Values[9].Set(-100.0);
+				Values[7].Set(-100.0);
 					
 				// Line 100 Pos
-				Values[10].Set(100.0);
+				Values[8].Set(100.0);
 					
 				// Line 200 Neg
-				Values[11].Set(-200.0);
+				Values[9].Set(-200.0);
 					
 				// Line 200 Pos
-				Values[12].Set(200.0);
+				Values[10].Set(200.0);
+					
+				// Zero lines
+				Values[11].Set(0.0);
+				Values[12].Set(0.0);
 					
 				ciLast = dif;
 

@@ -179,9 +179,9 @@ namespace NinjaTrader.Indicator
 												//           WilderMA - Welles Wilder Smoothing Method of MA Calculation :M Standard MA is calculated 
 												if ( p1_MAType == BWTPMA_MAType.WilderMA )
 												{
-													// This uses WMA, not a Wilder smoothing
-													// function.
-													MADataSeries.Set(WMA(length).Value[0]);
+													// Wilder's smoothing weighs the newest bar by
+													// 1 / length, as an EMA of 2 * length - 1 does.
+													MADataSeries.Set(EMA(2 * length - 1).Value[0]);
 												}
 												else
 													//           WMA - Linear Weighted Moving Average : current period values are weighted more than prior period values. 
@@ -348,39 +348,30 @@ namespace NinjaTrader.Indicator
         /// <param name="iSlow">    The Slow Period		amaslow		</param> 
         public double AMA(int iPeriod, int iFast, int iSlow)
         {
-            // If there are not enough bars to calculate the indicator
-            // then return. We need 'n' bars to return a 'n' period MA.
+            // Until iPeriod bars are there to look back on, the seed bar starts from AvgPrice, as
+            // PMA does.
             if (CurrentBar < iPeriod)
-                return 0;
+                return AvgPrice();
 
-            // Every Set call overwrites the same bar-0 slot of myTempDataSeries. Each calculation
-            // below sees only the last value written, Close[3].
-            myTempDataSeries.Set(Close[0]);
-            SMA SMAPMA001 = SMA(myTempDataSeries, 3);
+            // The EMA factors of the fast and of the slow period.
+            double MAPrecisionFASTAlpha = 2.0 / (iFast + 1);
 
-            double MAPrecisionFASTAlpha = SMAPMA001[0];
+            double MAPrecisionSlowAlpha = 2.0 / (iSlow + 1);
 
-            myTempDataSeries.Set(Close[0]);
-            SMA SMAPMA002 = SMA(myTempDataSeries, 5);
+            // The efficiency ratio: the net change over iPeriod bars against the sum of the
+            // bar-to-bar changes, 1 on a straight run and near 0 where price only churns.
+            Momentum MAROC = Momentum(Close, iPeriod);
 
-            double MAPrecisionSlowAlpha = SMAPMA002[0];
+            double SMAF001 = 0;
+            for (int i = 0; i < iPeriod; i++)
+                SMAF001 += Math.Abs(Close[i] - Close[i + 1]);
 
-            myTempDataSeries.Set(Close[3]);
-            Momentum MAROC = Momentum(myTempDataSeries, 3);
+            double MAVI = SMAF001 > 0 ? Math.Abs(MAROC[0]) / SMAF001 : 0;
 
-            myTempDataSeries.Set(Math.Abs(Close[1] - Close[0]));
-            Sum SMAF001 = Sum(myTempDataSeries, 3);
+            // The factor moves from the slow one to the fast one with the ratio, squared.
+            double MAEMA_AdaptiveAlpha = Math.Pow(MAVI * (MAPrecisionFASTAlpha - MAPrecisionSlowAlpha) + MAPrecisionSlowAlpha, 2);
 
-            myTempDataSeries.Set(Close[3]);
-            Momentum SMAF002 = Momentum(myTempDataSeries, 3);
-
-            double MAVI = ((1 + ((1 == 1) ? SMAF002[0] : (SMAF002[0] / 1.00000000001))) / (1 + ((1 == 1) ? SMAF001[0] : (SMAF001[0] / 1.00000000001))) - 1) / ((1 + ((1 == 1) ? SMAF002[0] : (SMAF002[0] / 1.00000000001))) / (1 + ((1 == 1) ? SMAF001[0] : (SMAF001[0] / 1.00000000001))) + 1);
-
-            // Every (1 == 1) ternary takes its first branch, so the result is EMA(20) of
-            // myTempDataSeries. MAVI does not affect it.
-            double MAEMA_AdaptiveAlpha = ((1 == 1) ? EMA(myTempDataSeries, 20)[0] : (EMA(myTempDataSeries, 20)[0] / 1.00000000001));
-
-            double pma_AMA = MAEMA_AdaptiveAlpha;
+            double pma_AMA = MADataSeries[1] + MAEMA_AdaptiveAlpha * (Close[0] - MADataSeries[1]);
                 
                 	return pma_AMA;
             

@@ -24,7 +24,7 @@ namespace NinjaTrader.Indicator
     
 	private TrailStopType pTrailStop; //WMA, SMA, AvgTrueRange, PercentTrailStop
 	private double pMult;
-	private int pAvgPeriod;
+	private int pAvgPeriod = AvgRange;
 	private double pSensitivity;
 	private string pSoundAlertFileName;
 	private string m_tmpAlertFile;
@@ -128,26 +128,25 @@ namespace NinjaTrader.Indicator
 		
 		Range.Set(High[0]-Low[0]);
 		
-		double Condition1H = (VolTrend[0] > VHC[0] ? VolTrend[0] : VHC[0]);
-		// The running extreme only moves on bars whose range exceeds the threshold. Range is in
-		// price units while the threshold is a plain count, so with 30 a bar must span more than
-		// 30 points.
-		double Condition2H = (Range[0] > pAvgPeriodRange ? Condition1H : VHC[0]);
+		double Condition1H = (VolTrend[0] > VHC[1] ? VolTrend[0] : VHC[1]);
+		// The running extreme, carried from the previous bar, only moves on bars wider than the
+		// average range over pAvgPeriodRange bars.
+		double Condition2H = (Range[0] > SMA(Range, pAvgPeriodRange)[0] ? Condition1H : VHC[1]);
 		VHC.Set(pAvgPeriodRange == 0 ? VolTrend[0] : Condition2H);
 		
-	    double Condition1L = (VolTrend[0] < VLC[0] ? VolTrend[0] : VLC[0]);
-		double Condition2L = (Range[0] > pAvgPeriodRange ? Condition1L : VLC[0]);
+	    double Condition1L = (VolTrend[0] < VLC[1] ? VolTrend[0] : VLC[1]);
+		double Condition2L = (Range[0] > SMA(Range, pAvgPeriodRange)[0] ? Condition1L : VLC[1]);
 		VLC.Set(pAvgPeriodRange == 0 ? VolTrend[0] : Condition2L);
 		
 		// Only one of VolUp and VolDown can be nonzero on a bar, because VolTrend cannot be both
 		// above and below zero. Their sum is therefore the signed extreme, or zero on a narrow
 		// bar.
-		VolUp.Set((pAvgPeriodRange==0 ? VolTrend[0] : ((Range[0] > pAvgPeriodRange) && (VolTrend[0] > 0) ? VHC[0] : 0)));
-		VolDown.Set((pAvgPeriodRange==0 ? VolTrend[0] : ((Range[0] > pAvgPeriodRange) && (VolTrend[0] < 0) ? VLC[0] : 0)));
+		VolUp.Set((pAvgPeriodRange==0 ? VolTrend[0] : ((Range[0] > SMA(Range, pAvgPeriodRange)[0]) && (VolTrend[0] > 0) ? VHC[0] : 0)));
+		VolDown.Set((pAvgPeriodRange==0 ? VolTrend[0] : ((Range[0] > SMA(Range, pAvgPeriodRange)[0]) && (VolTrend[0] < 0) ? VLC[0] : 0)));
 		
 		// The volume average spans BarsPeriod.Value * 10 bars. On a 5-minute chart that is SMA(50)
-		// of the primary input. A zero average makes the division return infinity or NaN.
-		double SmaVolume = SMA(BarsPeriod.Value * PeriodLen)[0];
+		// of the volume. A zero average makes the division return infinity or NaN.
+		double SmaVolume = SMA(Volume, BarsPeriod.Value * PeriodLen)[0];
 		
    		// With sensitivity 2, VolUp 3000 and an average of 1500, the result is 4. The caller
    		// multiplies it by 10 to get a price level.
@@ -210,7 +209,7 @@ namespace NinjaTrader.Indicator
 	public DataSeries Down
 	{
 		get
-		{ return Stop; }
+		{ return Values[0]; }
 	}
 
 	[Browsable(false)]
@@ -234,7 +233,7 @@ namespace NinjaTrader.Indicator
     	if (CurrentBar < 10 && CurrentBar < PeriodLen - 1) return;
 	                    
     	// VAR Calcs
-    	double solderioMom = solderioCalc(AvgRange, pSensitivity);  	
+    	double solderioMom = solderioCalc(pAvgPeriod, pSensitivity);  	
     	SOLDERIOMom.Set(solderioMom);
     	
     	// H_L keeps the level only when it falls strictly inside the bar's range; otherwise it is
@@ -271,10 +270,13 @@ namespace NinjaTrader.Indicator
 	    else
 	    {
 	    	// When the close is below the higher of the stop and Level7, the short test uses a
-	    	// band below the low instead. Sensitivity 2 and low 100 give 98.
-	    	pattern = (1.0 - pSensitivity / 100.0) * Low[0];
+	    	// band below the previous bar's low instead. Sensitivity 2 and low 100 give 98.
+	    	pattern = (1.0 - pSensitivity / 100.0) * Low[1];
 	    }
 		
+		// The trend as the earlier ticks of this bar left it; 0 on the bar's first tick.
+		double tickTrend = Trend[0];
+
 		// Both trend tests run on every bar. If both pass, the later test for an uptrend
 		// overwrites the -1.
 		if (Close[0] < pattern)
@@ -288,7 +290,7 @@ namespace NinjaTrader.Indicator
 	    }
 	    else
 	    {
-	    	pattern = (1.0 + pSensitivity / 100.0) * High[0];
+	    	pattern = (1.0 + pSensitivity / 100.0) * High[1];
 	    }
 	    
 	    if (Close[0] > pattern)
@@ -301,20 +303,23 @@ namespace NinjaTrader.Indicator
 	    if (Trend[0] == 0) // default to neutral
 	        Trend.Set(Trend[1]);
 	    
-    	// Values[0] is named SOLDERIO_Down but is filled while the trend is up. Values[1] takes
+    	// Values[1], SOLDERIO_Up, is filled while the trend is up. Values[0], SOLDERIO_Down, takes
     	// every bar that is not up, including the neutral value 0.
-    	Values[0].Set(Trend[0] == 1 ? Stop[0] : 0);
-    	Values[1].Set(Trend[0] != 1 ? Stop[0] : 0);
+    	Values[0].Set(Trend[0] != 1 ? Stop[0] : 0);
+    	Values[1].Set(Trend[0] == 1 ? Stop[0] : 0);
     	Values[2].Set(Stop[0]); // main structure for stop 
     	Values[3].Set(Stop[0]); // main structure for avg
     		
-        // The alert and marker fire on every update during a bar where the trend differs from the
-        // previous bar. Because the study recalculates on every tick, this can repeat within one
-        // bar.
+        // The marker is drawn on every update during a bar where the trend differs from the
+        // previous bar. The alert sounds only on the tick that turned it, not again on the later
+        // ticks of the bar.
         if (Trend[0] != Trend[1])
         {
-			CheckAlertFile();
-			PlaySound(m_tmpAlertFile);
+			if (Trend[0] != tickTrend)
+			{
+				CheckAlertFile();
+				PlaySound(m_tmpAlertFile);
+			}
 	        	
 			Signal.Set(0.0); 
             // The marker key includes CurrentBar, so redrawing on the same bar replaces the line

@@ -100,23 +100,25 @@ namespace NinjaTrader.Indicator
 	double solderioCalc(int avgRange, double solderioSensitivity)
 	{	
 		// The volume average here spans BarsPeriod.Value * 30 bars. On a 1-minute chart that is
-		// SMA(30), so the 35-bar warm-up covers it only when the period value is 1.
-		double SmaVolume = SMA(BarsPeriod.Value * avgRange)[0];
+		// SMA(30) of the volume, so the 35-bar warm-up covers it only when the period value is 1.
+		double SmaVolume = SMA(Volume, BarsPeriod.Value * avgRange)[0];
 		
 		VolTrend.Set((Volume[0] < Volume[1] ? -1*Volume[0] : Volume[0]));
 		
 		Range.Set(High[0]-Low[0]);
 		
-		double Condition1H = (VolTrend[0] > VHC[0] ? VolTrend[0] : VHC[0]);
-		double Condition2H = (Range[0] > avgRange ? Condition1H : VHC[0]);
+		// The running extreme, carried from the previous bar, only moves on bars wider than the
+		// average range over avgRange bars.
+		double Condition1H = (VolTrend[0] > VHC[1] ? VolTrend[0] : VHC[1]);
+		double Condition2H = (Range[0] > SMA(Range, avgRange)[0] ? Condition1H : VHC[1]);
 		VHC.Set(avgRange == 0 ? VolTrend[0] : Condition2H);
 		
-	    double Condition1L = (VolTrend[0] < VLC[0] ? VolTrend[0] : VLC[0]);
-		double Condition2L = (Range[0] > avgRange ? Condition1L : VLC[0]);
+	    double Condition1L = (VolTrend[0] < VLC[1] ? VolTrend[0] : VLC[1]);
+		double Condition2L = (Range[0] > SMA(Range, avgRange)[0] ? Condition1L : VLC[1]);
 		VLC.Set(avgRange == 0 ? VolTrend[0] : Condition2L);
 		
-		VolUp.Set((avgRange==0 ? VolTrend[0] : ((Range[0] > avgRange) && (VolTrend[0] > 0) ? VHC[0] : 0)));
-		VolDown.Set((avgRange==0 ? VolTrend[0] : ((Range[0] > avgRange) && (VolTrend[0] < 0) ? VLC[0] : 0)));		
+		VolUp.Set((avgRange==0 ? VolTrend[0] : ((Range[0] > SMA(Range, avgRange)[0]) && (VolTrend[0] > 0) ? VHC[0] : 0)));
+		VolDown.Set((avgRange==0 ? VolTrend[0] : ((Range[0] > SMA(Range, avgRange)[0]) && (VolTrend[0] < 0) ? VLC[0] : 0)));		
  
    		// This returns the same signed extreme scaled by sensitivity as the stop study. The 10x
    		// level conversion is done by the caller.
@@ -149,14 +151,17 @@ namespace NinjaTrader.Indicator
 		// earlier ticks on the same bar left behind.
 		if (FirstTickOfBar)
 			Trend.Set(Trend[1]);
+		// The trend as the earlier ticks of this bar left it: a turn is shown and sounded only on
+		// the tick that makes it.
+		double tickTrend = Trend[0];
 		
 		// x stays 0 unless the level lies strictly inside the bar.
 		if (High[0] > level && Low[0] < level)
 			x = level;
 
 	    // PLOT MAIN INDICATOR
-      	Values[0].Set(0, Trend[0] == 1 ? x : 0);
-      	Values[1].Set(0, Trend[0] != 1 ? x : 0);
+      	Values[0].Set(0, Trend[0] != 1 ? x : 0);
+      	Values[1].Set(0, Trend[0] == 1 ? x : 0);
    		     
 	   	if (Close[0] > x - 0.25 * TickSize)
 			Trend.Set(Trend[1]);	
@@ -171,10 +176,10 @@ namespace NinjaTrader.Indicator
 		
 		if (ShowMe == true)
 		{
-			if (Trend[0] != Trend[1] && Trend[0] == 1) 
+			if (Trend[0] != Trend[1] && Trend[0] != tickTrend && Trend[0] == 1) 
 			{
 				if (ShowText)
-					DrawText("Buy" + CurrentBar, "Buy @ " + FormatPrice(Low[0] - 0.25 * TickSize), 0, Low[0] - 0.30 * TickSize, Color.Black);
+					DrawText("Buy" + CurrentBar, "Buy @ " + FormatPrice(Low[0] - 0.25 * TickSize), 0, Low[0] - 0.30 * TickSize, SignalTextColor);
 				else
 					DrawDiamond("Buy" + CurrentBar, false, 0, Lows[0][0] - 0.25 * TickSize, Color.Green);
 			
@@ -186,10 +191,10 @@ namespace NinjaTrader.Indicator
 					PlaySound(m_tmpAlertFile);
 				}
 			}
-			else if (Trend[0] != Trend[1] && Trend[0] == -1) 
+			else if (Trend[0] != Trend[1] && Trend[0] != tickTrend && Trend[0] == -1) 
 			{
 				if (ShowText)
-					DrawText("Sell" + CurrentBar, "Sell @ " + FormatPrice(High[0] + 0.25 * TickSize), 0, High[0] + 0.25 * TickSize, Color.Black);
+					DrawText("Sell" + CurrentBar, "Sell @ " + FormatPrice(High[0] + 0.25 * TickSize), 0, High[0] + 0.25 * TickSize, SignalTextColor);
 				else
 					DrawDiamond("Sell" + CurrentBar, false, 0, High[0] + 0.25 * TickSize, Color.Red);
 			
@@ -205,9 +210,9 @@ namespace NinjaTrader.Indicator
        	if (Trend[0] != Trend[1] && Trend[0] == 1) 
         {	
         	signalSeries.Set(0.0);	
-            // This second test passes for a null name or any non-empty name. Together with the
-            // ShowMe block, a single change can play the sound twice.
-            if (soundAlertFileName == null || soundAlertFileName.Length > 0)
+            // With ShowMe on, the block above plays the sound; else it plays here, once, on the
+            // tick that turned the trend, if a file name was given.
+            if (!ShowMe && Trend[0] != tickTrend && soundAlertFileName != null && soundAlertFileName.Length > 0)
 			{
 				CheckAlertFile();				
 				PlaySound(m_tmpAlertFile);
@@ -216,7 +221,7 @@ namespace NinjaTrader.Indicator
 		else if (Trend[0] != Trend[1] && Trend[0] == -1)
         {	
 			signalSeries.Set(0.0);
-            if (soundAlertFileName == null || soundAlertFileName.Length > 0)
+            if (!ShowMe && Trend[0] != tickTrend && soundAlertFileName != null && soundAlertFileName.Length > 0)
 			{
 				CheckAlertFile();
 				PlaySound(m_tmpAlertFile);

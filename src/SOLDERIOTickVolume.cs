@@ -193,14 +193,16 @@ namespace NinjaTrader.Indicator
 			// the indicator.
 			DataSeries m = new DataSeries(this);
 
-			for(int i = r-1; i >= 0; i--)
-				m.Set(i, 2*PriceSeries[i+offSet]);
+			// The input is read, and m set, only on bars there are: on the first bars the first
+			// bar stands in for older ones.
+			for(int i = Math.Min(r-1, CurrentBar); i >= 0; i--)
+				m.Set(i, 2*PriceSeries[Math.Min(i+offSet, CurrentBar)]);
 
 			for(int i = (int)hr-1; i >= 0; i--)
 			{
 				// The weight falls from r-1 on the newest bar toward r-hr on older bars.
 				int l = r - i - 1;
-				result += (m[i] - PriceSeries[i+offSet])*l;	
+				result += (m[i] - PriceSeries[Math.Min(i+offSet, CurrentBar)])*l;	
 			}
 
 			

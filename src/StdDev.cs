@@ -42,26 +42,27 @@ namespace NinjaTrader.Indicator
 			DataSeries series = new DataSeries(this);
 			double sum;
 			double avg;
-			// Each window divides by Period, a population standard deviation. Example: 1, 2 and 3
-			// give sqrt(2/3) ≈ 0.82.
+			// Each window divides by its bar count, Period once that many bars exist: a population
+			// standard deviation. Example: 1, 2 and 3 give sqrt(2/3) ≈ 0.82.
 			double sumDiff = 0.0;
 			int currentBar = CurrentBar;
-			// Period windows, starting 0 to Period - 1 bars back and each Period bars wide, so
-			// Input is read up to 2 × Period - 2 bars back.
-			for (int index = 0; index < Period; index++)
+			// Period windows, starting 0 to Period - 1 bars back and each Period bars wide, over
+			// the bars there are: no bar before the first is read.
+			for (int index = 0; index < Math.Min(Period, CurrentBar + 1); index++)
 			{
+				int count = Math.Min(Period, CurrentBar + 1 - index);
 				sumDiff = 0.0;
 				sum = 0.0;
-				for (int sumIndex = index; sumIndex < (index + Period); sumIndex++)
+				for (int sumIndex = index; sumIndex < (index + count); sumIndex++)
 					sum += Input[sumIndex];
 
-				avg = sum / Period;
-				for (int sumIndex = index; sumIndex < (index + Period); sumIndex++)
+				avg = sum / count;
+				for (int sumIndex = index; sumIndex < (index + count); sumIndex++)
 					sumDiff += Math.Pow(Input[sumIndex] - avg, 2.0);
 
 				// The bar must not move while the series is filled.
 				Debug.Assert (currentBar == CurrentBar);
-				series.Set(index, Math.Sqrt(sumDiff / Period));
+				series.Set(index, Math.Sqrt(sumDiff / count));
 			}
 			// series[index] holds the window starting index bars back; the output is the newest.
 			Value.Set(series[0]);

@@ -50,8 +50,9 @@ namespace NinjaTrader.Indicator
 			double low = MIN(Low,Period)[0];
 			
 			// 0 when the close is at the highest high, -100 at the lowest low. Example: high 110,
-			// low 100 and close 104 give -60.
-			Value.Set((high - Close[0]) / (high - low) * -100);
+			// low 100 and close 104 give -60. A flat window, where the highest high is the lowest
+			// low, keeps the previous value.
+			Value.Set(high == low ? Value[1] : (high - Close[0]) / (high - low) * -100);
 		}
 
 		#region Properties

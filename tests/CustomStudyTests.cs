@@ -74,6 +74,12 @@ namespace Tests
 			Assert.False(parabolic.BuyStop.ContainsValue(stops.Length - 50));
 			for (int bar = 50; bar < stops.Length; bar++)
 				Assert.Equal(lows.Skip(50).Take(bar - 49).Max(), stops[bar]);
+
+			// A sensitivity set before the chart loads the study stays: 50 / 5 gives a band of 20.
+			SOLDERIOParabolic sensitive = new SOLDERIOParabolic { Sensitivity = 5 };
+			Run(sensitive, SampleTicks);
+			Assert.False(sensitive.BuyStop.ContainsValue(sensitive.CurrentBar - 19));
+			Assert.True(sensitive.BuyStop.ContainsValue(sensitive.CurrentBar - 20));
 		}
 
 		[Fact]
@@ -82,8 +88,17 @@ namespace Tests
 			SOLDERIOPercentRStoch study = new SOLDERIOPercentRStoch();
 			Run(study, SampleTicks);
 
-			double[] neutral = History(study.Neutral).Skip(22).ToArray();
-			Assert.All(neutral, value => Assert.InRange(value, -100, 0));
+			// %R of the close in the highest high and lowest low of 21 bars, weighted 3, 2, 1.
+			double[] highs = History(study.High), lows = History(study.Low), closes = History(study.Close);
+			double[] r = new double[closes.Length];
+			for (int bar = 20; bar < closes.Length; bar++)
+			{
+				double high = highs.Skip(bar - 20).Take(21).Max(), low = lows.Skip(bar - 20).Take(21).Min();
+				r[bar] = high == low ? r[bar - 1] : (high - closes[bar]) / (high - low) * -100;
+			}
+			double[] neutral = History(study.Neutral);
+			for (int bar = 22; bar < closes.Length; bar++)
+				Assert.Equal((3 * r[bar] + 2 * r[bar - 1] + r[bar - 2]) / 6, neutral[bar], 9);
 			Assert.True(neutral.Min() < -80 && neutral.Max() > -20);
 			Assert.False(study.Stoch.ContainsValue(0));
 		}
@@ -91,29 +106,68 @@ namespace Tests
 		[Fact]
 		public void PercentRStochShowsTheStochasticOnlyWhenAskedTo()
 		{
-			SOLDERIOPercentRStoch study = new SOLDERIOPercentRStoch();
-			Run(study, SampleTicks, () => study.pShowStoch = true);
+			// Set before the chart loads the study, as the platform does.
+			SOLDERIOPercentRStoch study = new SOLDERIOPercentRStoch { pShowStoch = true, StochLen = 5 };
+			Run(study, SampleTicks);
 
 			Assert.True(study.Stoch.ContainsValue(0));
-			Assert.False(study.Stoch.ContainsValue(study.CurrentBar - 31));
-			Assert.True(study.Stoch.ContainsValue(study.CurrentBar - 32));
-			// The %R placed between its own extremes; a flat window gives NaN.
-			Assert.All(History(study.Stoch).Skip(32), value => Assert.True(double.IsNaN(value) || value >= 0 && value <= 100, value.ToString()));
+			Assert.False(study.Stoch.ContainsValue(study.CurrentBar - 23));
+			Assert.True(study.Stoch.ContainsValue(study.CurrentBar - 24));
+			// The %R placed between its own extremes; a flat window keeps the value before it.
+			Assert.All(History(study.Stoch).Skip(24), value => Assert.InRange(value, 0, 100));
+
+			// A fall to 100, then 25 flat bars: the flat windows keep the values before them.
+			SOLDERIOPercentRStoch flat = new SOLDERIOPercentRStoch { pShowStoch = true };
+			Run(flat, Closes(Enumerable.Range(0, 55).Select(bar => Math.Max(100.0, 130 - bar)).ToArray()));
+			Assert.All(History(flat.Neutral).Skip(22), value => Assert.Equal(-100, value));
+			Assert.All(History(flat.Stoch), value => Assert.Equal(0, value));
 		}
 
 		[Fact]
 		public void PrecisionCciScalesTheCciBySensitivity()
 		{
-			SOLDERIOPrecisionCCI study = new SOLDERIOPrecisionCCI();
+			// Set before the chart loads the study, as the platform does: warm for 20 + 13 bars.
+			SOLDERIOPrecisionCCI study = new SOLDERIOPrecisionCCI { p1_CCILength = 20 };
 			Run(study, SampleTicks);
 			CCI cci = new CCI();
-			Run(cci, SampleTicks, () => cci.Period = 13);
+			Run(cci, SampleTicks, () => cci.Period = 20);
+			CCI fast = new CCI();
+			Run(fast, SampleTicks, () => fast.Period = 5);
 
-			for (int barsAgo = 0; barsAgo <= study.CurrentBar - 26; barsAgo++)
+			for (int barsAgo = 0; barsAgo <= study.CurrentBar - 33; barsAgo++)
+			{
 				Assert.Equal(cci[barsAgo] * 2.4, study.CCILine[barsAgo], 9);
-			Assert.False(study.CCILine.ContainsValue(study.CurrentBar - 25));
+				Assert.Equal(fast[barsAgo], study.CCIFast[barsAgo], 9);
+				Assert.Equal(new[] { -100.0, 100, -200, 200, 0, 0 }, new[] { 7, 8, 9, 10, 11, 12 }.Select(line => study.Values[line][barsAgo]));
+			}
+			Assert.False(study.CCILine.ContainsValue(study.CurrentBar - 32));
 			// The average and the histogram stay on the CCI's scale, far from the price.
-			Assert.All(History(study.CCIAvg).Concat(History(study.Values[8])), value => Assert.InRange(value, -1000, 1000));
+			Assert.All(History(study.CCIAvg).Concat(History(study.Values[5])), value => Assert.InRange(value, -1000, 1000));
+		}
+
+		[Fact]
+		public void PrecisionCciMarksEachBarByTheCciAgainstItsAverageAndTheChangeOfTheirDistance()
+		{
+			SOLDERIOPrecisionCCI study = new SOLDERIOPrecisionCCI();
+			Run(study, SampleTicks);
+
+			double[] cci = History(study.CCILine), avg = History(study.CCIAvg);
+			for (int bar = 27; bar < cci.Length; bar++)
+			{
+				int barsAgo = study.CurrentBar - bar;
+				double dif = cci[bar] - avg[bar], before = cci[bar - 1] - avg[bar - 1];
+				bool above = cci[bar] >= avg[bar] && cci[bar] >= 0, below = !above && cci[bar] <= avg[bar] && cci[bar] <= 0;
+				// The dot on the CCI: down where it is at or below both zero and its average.
+				Assert.Equal(below, study.CCIDotDn.ContainsValue(barsAgo));
+				Assert.Equal(!below, study.CCIDotUp.ContainsValue(barsAgo));
+				Assert.Equal(cci[bar], below ? study.CCIDotDn[barsAgo] : study.CCIDotUp[barsAgo]);
+				// At or above both, white where the distance shrank since the bar before.
+				if (above)
+					Assert.Equal(dif <= before ? Color.White : Color.Lime, study.PlotColors[4][barsAgo]);
+				// Below both, the histogram is the change of the distance under -100, else the distance.
+				if (below)
+					Assert.Equal(cci[bar] < -100 ? Math.Abs(dif - before) : dif, study.CCIHistDn[barsAgo], 9);
+			}
 		}
 
 		/// <summary>
@@ -125,7 +179,7 @@ namespace Tests
 			{
 				int barsAgo = study.CurrentBar - bar;
 				int[] set = new[] { 2, 3, 4 }.Where(plot => study.Values[plot].ContainsValue(barsAgo)).ToArray();
-				Assert.True(set.Length == (bar < 12 ? 0 : 1), "bar " + bar);
+				Assert.True(set.Length == (bar < study.p2_Length - 1 ? 0 : 1), "bar " + bar);
 				return set.Length == 0 ? 0 : study.Values[set[0]][barsAgo];
 			}).ToArray();
 		}
@@ -215,6 +269,50 @@ namespace Tests
 		}
 
 		[Fact]
+		public void PrecisionMaWilderWeighsTheNewestCloseByOneOverTheLength()
+		{
+			SOLDERIOPrecisionMA study = new SOLDERIOPrecisionMA();
+			Run(study, SampleTicks, () => study.p1_MAType = BWTPMA_MAType.WilderMA);
+
+			double[] ma = MovingAverage(study);
+			double[] closes = History(study.Close);
+			double wilder = closes[0];
+			for (int bar = 1; bar < ma.Length; bar++)
+			{
+				wilder += (closes[bar] - wilder) / 13;
+				if (bar >= 12)
+					Assert.Equal(wilder, ma[bar], 9);
+			}
+		}
+
+		[Fact]
+		public void PrecisionMaAdaptiveMovesBetweenTheSlowAndFastFactorsByTheEfficiency()
+		{
+			SOLDERIOPrecisionMA study = new SOLDERIOPrecisionMA();
+			// A straight run, a flat stretch, then a choppy one.
+			double[] closes = { 100, 101, 102, 103, 104, 105, 105, 105, 105, 105, 103, 106, 104 };
+			Run(study, Closes(closes), () =>
+			{
+				study.p1_MAType = BWTPMA_MAType.AdaptiveMA;
+				study.p2_Length = 3;
+				study.p3_AMAFast = 3;
+				study.p4_AMASlow = 9;
+			});
+
+			double[] ma = MovingAverage(study);
+			// From the seed bar at its price.
+			double expected = closes[2];
+			for (int bar = 3; bar < closes.Length; bar++)
+			{
+				double noise = Enumerable.Range(bar - 2, 3).Sum(i => Math.Abs(closes[i] - closes[i - 1]));
+				double efficiency = noise > 0 ? Math.Abs(closes[bar] - closes[bar - 3]) / noise : 0;
+				double factor = efficiency * (0.5 - 0.2) + 0.2;
+				expected += factor * factor * (closes[bar] - expected);
+				Assert.Equal(expected, ma[bar], 9);
+			}
+		}
+
+		[Fact]
 		public void PrecisionStopPlotsItsVolumeStopComponents()
 		{
 			SOLDERIOPrecisionStop stop = new SOLDERIOPrecisionStop();
@@ -241,7 +339,7 @@ namespace Tests
 		public void PrecisionStopMarksEachTurnWithASoundAndALineFromTheBarBefore()
 		{
 			SOLDERIOPrecisionStop stop = new SOLDERIOPrecisionStop();
-			string printed = Run(stop, SampleTicks, () => stop.p4_Sensitivity = -2);
+			string printed = Run(stop, SampleTicks, () => stop.p4_Sensitivity = 0.01);
 
 			int[] sounds = BarsPrinting(printed, "sound DING.WAV");
 			Assert.NotEmpty(sounds);
@@ -251,6 +349,22 @@ namespace Tests
 				Assert.Equal(line.Groups[1].Value, line.Groups[2].Value);
 				Assert.Equal(int.Parse(line.Groups[1].Value) - 1, int.Parse(line.Groups[3].Value));
 			}
+		}
+
+		[Fact]
+		public void PrecisionStopTurnsWhereTheCloseBreaksThePreviousBarBeyondTheSensitivity()
+		{
+			SOLDERIOPrecisionStop stop = new SOLDERIOPrecisionStop();
+			// Ten quiet bars, then a bar through 1% over the high before it, then one 1% under the
+			// low before it, each breaking on its second trade.
+			double[][] bars = Enumerable.Repeat(new[] { 100.0, 101, 99, 100 }, 10)
+				.Concat(new[] { new[] { 100.0, 103, 101, 102 }, new[] { 101.0, 97, 98 } }).ToArray();
+			string printed = Run(stop, Bars(bars), () => stop.p4_Sensitivity = 1);
+
+			Assert.Equal(new[] { 10, 11 }, BarsPrinting(printed, "sound"));
+			// The up bar's stop, a quarter up the bar, is on Up; the down bar's on Down.
+			Assert.Equal(new[] { 100.75, 0 }, new[] { stop.Up[1], stop.Down[1] });
+			Assert.Equal(new[] { 0, 98.0 }, new[] { stop.Up[0], stop.Down[0] });
 		}
 
 		[Theory]
@@ -263,24 +377,31 @@ namespace Tests
 			{
 				trend.ShowMe = true;
 				trend.ShowText = showText;
+				trend.SoundAlertFileName = "trend.wav";
 			});
 
-			Assert.Equal(new[] { 35 }, BarsPrinting(printed, "draw " + Regex.Escape(drawn)));
+			// Once for the turn, not again on the later ticks of its bar.
+			Assert.Single(Regex.Matches(printed, "^bar 35 draw " + Regex.Escape(drawn), RegexOptions.Multiline));
+			Assert.Single(Regex.Matches(printed, "^bar 35 sound DING.WAV$", RegexOptions.Multiline));
+			Assert.Equal(new[] { 35 }, BarsPrinting(printed, "(draw|sound)"));
 			Assert.Equal(1, trend.TrendPrice[0]);
 			Assert.False(trend.TrendPrice.ContainsValue(trend.CurrentBar - 34));
 		}
 
 		[Fact]
-		public void PrecisionTrendTurnsOnTheLevelInsideTheBar()
+		public void PrecisionTrendPlotsTheVolumeLevelInsideTheBarOnTheTrendsSide()
 		{
 			SOLDERIOPrecisionTrend trend = new SOLDERIOPrecisionTrend();
-			// Bars from 10 to 45 of volume 30, closing at 40 and 15 in turn: the level is 10 * 2.3
-			// times the volume over the 30-bar average of the input, the close, 27.5.
-			Run(trend, Bars(Enumerable.Range(0, 40).Select(bar => new[] { 10.0, 45, bar % 2 == 0 ? 40 : 15 }).ToArray()));
+			// 39 bars of range 1 and volume 30, then one of range 20, wider than their average,
+			// whose volume rises to 60 over six trades.
+			double[][] bars = Enumerable.Repeat(new[] { 20.0, 21, 20.5 }, 39).Concat(new[] { new[] { 30.0, 10, 25, 25, 25, 25 } }).ToArray();
+			Run(trend, Bars(bars), () => trend.SolderioSensitivity = 1);
 
-			Assert.Equal(new[] { -1.0, 1, -1, 1, -1 }, History(trend.TrendPrice).Skip(35));
-			for (int barsAgo = 0; barsAgo < 5; barsAgo++)
-				Assert.Equal(23 * 30 / 27.5, trend.Values[0][barsAgo] + trend.Values[1][barsAgo], 9);
+			// The level is 10 times the volume 60 over the 30-bar average volume, 31: inside the
+			// bar, under the close, in the up trend since bar 35.
+			Assert.Equal(new[] { 1.0, 1, 1, 1, 1 }, History(trend.TrendPrice).Skip(35));
+			Assert.Equal(600 / 31.0, trend.Values[1][0], 9);
+			Assert.Equal(0, trend.Values[0][0]);
 		}
 
 		[Fact]

@@ -76,9 +76,9 @@ namespace Tests
 			Run(stdDev, Closes(closes), () => stdDev.Period = 3);
 
 			double[] history = History(stdDev);
-			// Bars before the first read as the first: 2, 1, 1 on bar 1.
+			// Before Period bars exist, the bars there are: 1 and 2 on bar 1.
 			Assert.Equal(0, history[0]);
-			Assert.Equal(Math.Sqrt(2.0 / 9), history[1], 9);
+			Assert.Equal(0.5, history[1], 9);
 			Assert.Equal(Math.Sqrt(2.0 / 3), history[2], 9);
 			for (int bar = 3; bar < closes.Length; bar++)
 			{
@@ -91,10 +91,11 @@ namespace Tests
 		public void WilliamsRPlacesTheCloseBetweenTheHighestHighAndLowestLow()
 		{
 			WilliamsR williamsR = new WilliamsR();
-			Run(williamsR, Bars(new[] { 100.0, 102 }, new[] { 101.0, 110, 104 }, new[] { 103.0, 100, 102 }, new[] { 105.0, 106 }, new[] { 104.0 }),
+			Run(williamsR, Bars(new[] { 100.0, 102 }, new[] { 101.0, 110, 104 }, new[] { 103.0, 100, 102 }, new[] { 105.0, 106 }, new[] { 104.0 }, new[] { 104.0 }),
 				() => williamsR.Period = 2);
 
-			Assert.Equal(new[] { 0.0, 0, -80, 0, -100 }, History(williamsR));
+			// The last window is flat at 104 and keeps the value before it.
+			Assert.Equal(new[] { 0.0, 0, -80, 0, -100, -100 }, History(williamsR));
 		}
 
 		[Fact]
