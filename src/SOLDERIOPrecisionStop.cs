@@ -127,22 +127,23 @@ namespace NinjaTrader.Indicator
 		VolTrend.Set((Volume[0] < Volume[1] ? -1*Volume[0] : Volume[0]));
 		
 		Range.Set(High[0]-Low[0]);
+		double rangeAvg = SMA(Range, pAvgPeriodRange)[0];
 		
 		double Condition1H = (VolTrend[0] > VHC[1] ? VolTrend[0] : VHC[1]);
 		// The running extreme, carried from the previous bar, only moves on bars wider than the
 		// average range over pAvgPeriodRange bars.
-		double Condition2H = (Range[0] > SMA(Range, pAvgPeriodRange)[0] ? Condition1H : VHC[1]);
+		double Condition2H = (Range[0] > rangeAvg ? Condition1H : VHC[1]);
 		VHC.Set(pAvgPeriodRange == 0 ? VolTrend[0] : Condition2H);
 		
 	    double Condition1L = (VolTrend[0] < VLC[1] ? VolTrend[0] : VLC[1]);
-		double Condition2L = (Range[0] > SMA(Range, pAvgPeriodRange)[0] ? Condition1L : VLC[1]);
+		double Condition2L = (Range[0] > rangeAvg ? Condition1L : VLC[1]);
 		VLC.Set(pAvgPeriodRange == 0 ? VolTrend[0] : Condition2L);
 		
 		// Only one of VolUp and VolDown can be nonzero on a bar, because VolTrend cannot be both
 		// above and below zero. Their sum is therefore the signed extreme, or zero on a narrow
 		// bar.
-		VolUp.Set((pAvgPeriodRange==0 ? VolTrend[0] : ((Range[0] > SMA(Range, pAvgPeriodRange)[0]) && (VolTrend[0] > 0) ? VHC[0] : 0)));
-		VolDown.Set((pAvgPeriodRange==0 ? VolTrend[0] : ((Range[0] > SMA(Range, pAvgPeriodRange)[0]) && (VolTrend[0] < 0) ? VLC[0] : 0)));
+		VolUp.Set((pAvgPeriodRange==0 ? VolTrend[0] : ((Range[0] > rangeAvg) && (VolTrend[0] > 0) ? VHC[0] : 0)));
+		VolDown.Set((pAvgPeriodRange==0 ? VolTrend[0] : ((Range[0] > rangeAvg) && (VolTrend[0] < 0) ? VLC[0] : 0)));
 		
 		// The volume average spans BarsPeriod.Value * 10 bars. On a 5-minute chart that is SMA(50)
 		// of the volume. A zero average makes the division return infinity or NaN.

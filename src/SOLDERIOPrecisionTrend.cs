@@ -106,19 +106,20 @@ namespace NinjaTrader.Indicator
 		VolTrend.Set((Volume[0] < Volume[1] ? -1*Volume[0] : Volume[0]));
 		
 		Range.Set(High[0]-Low[0]);
+		double rangeAvg = SMA(Range, avgRange)[0];
 		
 		// The running extreme, carried from the previous bar, only moves on bars wider than the
 		// average range over avgRange bars.
 		double Condition1H = (VolTrend[0] > VHC[1] ? VolTrend[0] : VHC[1]);
-		double Condition2H = (Range[0] > SMA(Range, avgRange)[0] ? Condition1H : VHC[1]);
+		double Condition2H = (Range[0] > rangeAvg ? Condition1H : VHC[1]);
 		VHC.Set(avgRange == 0 ? VolTrend[0] : Condition2H);
 		
 	    double Condition1L = (VolTrend[0] < VLC[1] ? VolTrend[0] : VLC[1]);
-		double Condition2L = (Range[0] > SMA(Range, avgRange)[0] ? Condition1L : VLC[1]);
+		double Condition2L = (Range[0] > rangeAvg ? Condition1L : VLC[1]);
 		VLC.Set(avgRange == 0 ? VolTrend[0] : Condition2L);
 		
-		VolUp.Set((avgRange==0 ? VolTrend[0] : ((Range[0] > SMA(Range, avgRange)[0]) && (VolTrend[0] > 0) ? VHC[0] : 0)));
-		VolDown.Set((avgRange==0 ? VolTrend[0] : ((Range[0] > SMA(Range, avgRange)[0]) && (VolTrend[0] < 0) ? VLC[0] : 0)));		
+		VolUp.Set((avgRange==0 ? VolTrend[0] : ((Range[0] > rangeAvg) && (VolTrend[0] > 0) ? VHC[0] : 0)));
+		VolDown.Set((avgRange==0 ? VolTrend[0] : ((Range[0] > rangeAvg) && (VolTrend[0] < 0) ? VLC[0] : 0)));		
  
    		// This returns the same signed extreme scaled by sensitivity as the stop study. The 10x
    		// level conversion is done by the caller.
