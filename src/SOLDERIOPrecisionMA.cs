@@ -29,7 +29,6 @@ namespace NinjaTrader.Indicator
 		private string 				m_AlertFileName		= "alert3.wav";
 		private string 				m_tmpAlertFile		= "alert3.wav";
 		
-		private DataSeries		myTempDataSeries = null;
 		private DataSeries		myAMADiffSeries = null;		
 		private DataSeries		MADataSeries = null;
 		#endregion
@@ -40,7 +39,6 @@ namespace NinjaTrader.Indicator
 		protected override void Initialize()
 		{
 
-			myTempDataSeries 		= new DataSeries(this);
 			myAMADiffSeries 		= new DataSeries(this);
 			MADataSeries 			= new DataSeries(this);
 
