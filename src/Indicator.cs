@@ -99,7 +99,7 @@ namespace NinjaTrader.Indicator
 			{
 				if (plotObjects == null)
 					plotObjects = new PlotObjects(this, ChartControl);
-				plotObjects.SetCurrenBar(CurrentBar);
+				plotObjects.SetCurrentBar(CurrentBar);
 				return plotObjects;
 			}
 		}

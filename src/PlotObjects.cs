@@ -44,7 +44,7 @@ namespace NinjaTrader.Indicator
 
 
 			/// <summary>
-			/// Creates new stats object
+			/// Creates new plot object
 			/// </summary>
 			/// <param name="tag">tag for object</param>
 			internal PlotObject(string tag, int startBars, double startY, Color color)
@@ -96,9 +96,9 @@ namespace NinjaTrader.Indicator
 			internal abstract void DoPlot(Graphics graphics);
 
 			/// <summary>
-			/// Calculat Y position or an object
+			/// Calculates the Y position of an object
 			/// </summary>
-			/// <param name="price">price for wich z y depended value is to calculate</param>
+			/// <param name="price">price to calculate the Y position for</param>
 			protected int GetYPos(double price)
 			{
 				// Linear map with min on the bottom edge and max on the top. Example: Y 0, Height
@@ -109,7 +109,7 @@ namespace NinjaTrader.Indicator
 			/// <summary>
 			/// Calculates X value for a bars ago
 			/// </summary>
-			/// <param name="barNo">barno for wich z y depended value is to calculate</param>
+			/// <param name="barNo">bar number to calculate the X position for</param>
 			protected int GetXPos(int barNo)
 			{
 				// The middle of the bar's slot, counted from the first painted bar, BarSpace pixels
@@ -466,7 +466,7 @@ namespace NinjaTrader.Indicator
 			}
 		    
 			/// <summary>
-			/// Adjusts markers position against a neigbor marker
+			/// Adjusts markers position against a neighbor marker
 			/// </summary>
 			/// <param name="friend">a marker to adjust against</param>
 			internal void Adjust(Marker friend)
@@ -499,7 +499,7 @@ namespace NinjaTrader.Indicator
 
 			internal Signal(string	tag,
 						    int     startBars,
-						    double  extreamPrice,
+						    double  extremePrice,
 						    double  price,
 						    Color   color,
 						    string 	text,
@@ -519,9 +519,9 @@ namespace NinjaTrader.Indicator
 		
 				// The chart style is recognized by its type name; with that style every signal
 				// gets the upward offsets.
-				bool isiPhone = plotObjects.chartControl.ChartStyleType.ToString() == "NinjaTrader.Gui.Chart.ChartStyleInstances.MtChartStyle";
+				bool isMtChartStyle = plotObjects.chartControl.ChartStyleType.ToString() == "NinjaTrader.Gui.Chart.ChartStyleInstances.MtChartStyle";
 
-				if(up || isiPhone)
+				if(up || isMtChartStyle)
 				{
 					if(outline)
 						yOffset = 5;
@@ -565,9 +565,9 @@ namespace NinjaTrader.Indicator
 			internal Entry(string	tag,
                            string	text,
                            int     barNo,
-                           double  extreamPrice,
+                           double  extremePrice,
                            double  price,
-                           bool    up) : base(tag, barNo, extreamPrice, price, Color.Blue, text, up)
+                           bool    up) : base(tag, barNo, extremePrice, price, Color.Blue, text, up)
 			{
 			}
 		}
@@ -577,10 +577,10 @@ namespace NinjaTrader.Indicator
 			internal Exit(string 	tag,
 						  string	text,
 						  int     barNo,
-						  double  extreamPrice,
+						  double  extremePrice,
 						  double  price,
 						  bool    up)
-            : base(tag, barNo, extreamPrice, price, Color.Red, text, up)
+            : base(tag, barNo, extremePrice, price, Color.Red, text, up)
             {
                 // The exit arrow points opposite to the up flag given, and the flipped value also
                 // picks the offsets in Create.
@@ -736,7 +736,7 @@ namespace NinjaTrader.Indicator
 		}
 
 		/// <summary>
-		/// Keeps plot objects to be ploted
+		/// Keeps plot objects to be plotted
 		/// </summary>
 		internal Dictionary<string, PlotObject>	objects;
 		/// <summary>
@@ -754,18 +754,18 @@ namespace NinjaTrader.Indicator
 		/// True when built from an indicator: draw calls then take bars ago and convert them with
 		/// ToBars; false means the bar values are stored as given.
 		/// </summary>
-		private bool indCom;
+		private bool fromIndicator;
 
-		internal  bool IndCom 
+		internal  bool FromIndicator 
 		{ 
-			get{return indCom;} 
-			set{indCom = value;} 
+			get{return fromIndicator;} 
+			set{fromIndicator = value;} 
 		}
 
 		/// <summary>
 		/// Sets the reference bar used by X and by ToBars.
 		/// </summary>
-		internal void SetCurrenBar(int idx)
+		internal void SetCurrentBar(int idx)
 		{
 			currentIdx = idx;
 		}
@@ -781,7 +781,7 @@ namespace NinjaTrader.Indicator
       	{
             // This constructor leaves removedList, userMap and objectsMap null; only the IBarInfo
             // constructor creates them.
-            this.indCom = true;
+            this.fromIndicator = true;
             currentIdx = ind.CurrentBar;
 			objects = new Dictionary<string, PlotObject>();
 			adjustable = new List<PlotObject>();
@@ -796,7 +796,7 @@ namespace NinjaTrader.Indicator
 	    
   	    internal PlotObjects(IBarInfo barInfo, ChartControl chartControl)
   	    {
-  	    	indCom = false;
+  	    	fromIndicator = false;
 			// Mapping starts from the last bar of the source.
 			currentIdx = barInfo.LastBar;
 			objects = new Dictionary<string, PlotObject>();
@@ -817,7 +817,7 @@ namespace NinjaTrader.Indicator
 		
 		internal void RemoveDrawObjects()
 		{
-			if(indCom)
+			if(fromIndicator)
 			{
 				// nothing to do
 			}
@@ -875,7 +875,7 @@ namespace NinjaTrader.Indicator
 			
 			// Every draw method follows this rule: in indicator mode arguments are bars ago,
 			// otherwise they are already stored bar numbers.
-			if(indCom)
+			if(fromIndicator)
 			{
 				startBars = ToBars(startBarsAgo);
 				endBars = ToBars(endBarsAgo);
@@ -901,7 +901,7 @@ namespace NinjaTrader.Indicator
 		{
 			int startBars, endBars;
 			
-			if(indCom)
+			if(fromIndicator)
 			{
 				startBars = ToBars(startBarsAgo);
 				endBars = ToBars(endBarsAgo);
@@ -933,7 +933,7 @@ namespace NinjaTrader.Indicator
 		{
 			int startBars, endBars;
 			
-			if(indCom)
+			if(fromIndicator)
 			{
 				startBars = ToBars(startBar);
 				endBars = ToBars(endBar);
@@ -964,7 +964,7 @@ namespace NinjaTrader.Indicator
 		{
 			int barNo;
 			
-			if(indCom)
+			if(fromIndicator)
 				barNo = ToBars(barsAgo);
 			else
 				barNo = barsAgo;
@@ -984,7 +984,7 @@ namespace NinjaTrader.Indicator
 		{
 			int barNo;
 			
-			if(indCom)
+			if(fromIndicator)
 				barNo = ToBars(barsAgo);
 			else
 				barNo = barsAgo;
@@ -1004,7 +1004,7 @@ namespace NinjaTrader.Indicator
 		{
 			int barNo;
 			
-			if(indCom)
+			if(fromIndicator)
 				barNo = ToBars(barsAgo);
 			else
 				barNo = barsAgo;
@@ -1024,7 +1024,7 @@ namespace NinjaTrader.Indicator
 		{
 			int barNo;
 			
-			if(indCom)
+			if(fromIndicator)
 				barNo = ToBars(barsAgo);
 			else
 				barNo = barsAgo;
@@ -1044,7 +1044,7 @@ namespace NinjaTrader.Indicator
 		{
 			
 			int barNo;
-			if(indCom)
+			if(fromIndicator)
 				barNo = ToBars(barsAgo);
 			else
 				barNo = barsAgo;
@@ -1063,7 +1063,7 @@ namespace NinjaTrader.Indicator
 		internal Signal DrawEntry(string name, int barsAgo, double price, bool up, double high, double low)
 		{
 			int barNo;
-			if(indCom)
+			if(fromIndicator)
 				barNo = ToBars(barsAgo);
 			else
 				barNo = barsAgo;
@@ -1087,7 +1087,7 @@ namespace NinjaTrader.Indicator
 		internal Signal DrawEntry(string tag, string name, int barsAgo, double price, bool up, double high, double low)
 		{
 			int barNo;
-			if(indCom)
+			if(fromIndicator)
 				barNo = ToBars(barsAgo);
 			else
 				barNo = barsAgo;
@@ -1112,7 +1112,7 @@ namespace NinjaTrader.Indicator
 		internal Signal DrawExit(string name, int barsAgo, double price, bool up, double low, double high)
 		{
 			int barNo;
-			if(indCom)
+			if(fromIndicator)
 				barNo = ToBars(barsAgo);
 			else
 				barNo = barsAgo;
@@ -1133,7 +1133,7 @@ namespace NinjaTrader.Indicator
 		internal Signal DrawExit(string tag, string name, int barsAgo, double price, bool up, double low, double high)
 		{
 			int barNo;
-			if(indCom)
+			if(fromIndicator)
 				barNo = ToBars(barsAgo);
 			else
 				barNo = barsAgo;
@@ -1159,9 +1159,9 @@ namespace NinjaTrader.Indicator
 			obj.plotObjects = this;
 		}
 
-		int AdjustedLastBarPained()
+		int AdjustedLastBarPainted()
 		{
-			if(chartControl.LastBarPainted - chartControl.FirstBarPainted < CurrentBar - chartControl.LastBarPainted && indCom)
+			if(chartControl.LastBarPainted - chartControl.FirstBarPainted < CurrentBar - chartControl.LastBarPainted && fromIndicator)
 				return chartControl.FirstBarPainted + CurrentBar - chartControl.LastBarPainted;
 			
 			return chartControl.LastBarPainted == 0 ? CurrentBar : chartControl.LastBarPainted;
@@ -1197,7 +1197,7 @@ namespace NinjaTrader.Indicator
 				// && binds before ||: in indicator mode objects at bar 0 or left of the first
 				// painted bar are skipped, otherwise only negative bar indexes. Plot uses the same
 				// filter so the range matches what is drawn.
-				if(indCom && obj.Value.barIdx == 0 || obj.Value.barIdx < (indCom ? chartControl.FirstBarPainted : 0))
+				if(fromIndicator && obj.Value.barIdx == 0 || obj.Value.barIdx < (fromIndicator ? chartControl.FirstBarPainted : 0))
 					continue;
 				
 				obj.Value.GetMinMaxValues(chartControl, ref min, ref max);
@@ -1211,7 +1211,7 @@ namespace NinjaTrader.Indicator
 
 			foreach(PlotObject obj in objects.Values)
 			{
-				if(indCom && obj.barIdx == 0 || obj.barIdx < (indCom ? chartControl.FirstBarPainted : 0))
+				if(fromIndicator && obj.barIdx == 0 || obj.barIdx < (fromIndicator ? chartControl.FirstBarPainted : 0))
 					continue;
 				
 				obj.Plot(graphics, bounds, min, max);
