@@ -94,13 +94,13 @@ namespace NinjaTrader.Indicator
 				int i 					= 0;
 				int j 					= 0;
 				double ShifterB 		= 0;
-				double SensAlphaArr 	= 0;
+				double sensitivityAlpha	= 0;
 				double AlphaUp 			= 0;
 				double AlphaDn 			= 0;
-				double HA_ArrB 			= 0;
+				double alphaStep		= 0;
 				// Index 2*RqD - 1 is the oldest bar in the window. With RqD 25 that is High[49].
 				double HValB 			= High[((RqD +RqD) -1)];
-				double HuLaA 			= 0;
+				double bandStep			= 0;
 
 				i 						= (-RqD);
 				while(i < 0)
@@ -137,42 +137,42 @@ namespace NinjaTrader.Indicator
 				}
 
 				// Defaults with no shift: 0.002 + 2 * 0.01 = 0.022, and AlphaUp is 0.024.
-				SensAlphaArr 			= 0.002 + pSensitivity * 0.01 + ShifterB;
-				AlphaUp 				= 0.002 + SensAlphaArr;
-				AlphaDn 				= SensAlphaArr;
+				sensitivityAlpha		= 0.002 + pSensitivity * 0.01 + ShifterB;
+				AlphaUp					= 0.002 + sensitivityAlpha;
+				AlphaDn					= sensitivityAlpha;
 
 				i 						= RqD -1;
 				while (i > -1)
 				{
 					// The step shrinks linearly toward zero as i approaches the newest bar.
-					HA_ArrB 			= AlphaUp * (double)i / (double)RqD;
-					if(High[((RqD +RqD) -1)-i] >= HiAvg[1] - (HA_ArrB) / 2)
-						HA_ArrB 		= HA_ArrB / 2;
+					alphaStep 			= AlphaUp * i / RqD;
+					if(High[((RqD +RqD) -1)-i] >= HiAvg[1] - (alphaStep) / 2)
+						alphaStep		= alphaStep / 2;
 					
 					// The j loop starts at -i, so for i == 0 it never runs. j is then always
 					// negative, so the j == 0 and j > 0 branches below never set HiAvg.
 					j 					= -i;
 					while (j < 0)
 					{
-						HA_ArrB 		= AlphaUp * (double)j / (double)RqD;
-						if(High[((RqD +RqD) -1)+j] >= HiAvg[1] - (HA_ArrB) / 2)
-							HA_ArrB 	= HA_ArrB / 2;
+						alphaStep 		= AlphaUp * j / RqD;
+						if(High[((RqD +RqD) -1)+j] >= HiAvg[1] - (alphaStep) / 2)
+							alphaStep	= alphaStep / 2;
 						
-						HuLaA 			= HA_ArrB * Math.Abs(HValB - High[((RqD +RqD) -1)-i]) / 2;
-						if(High[((RqD +RqD) -1)-i] + HuLaA - HiAvg[1] > 0)
+						bandStep		= alphaStep * Math.Abs(HValB - High[((RqD +RqD) -1)-i]) / 2;
+						if(High[((RqD +RqD) -1)-i] + bandStep - HiAvg[1] > 0)
 						{
 							if(ShowUp)
-								HA_ArrB = HuLaA;
+								alphaStep = bandStep;
 							else
-								HA_ArrB = 0;
+								alphaStep = 0;
 							
-							if(High[((RqD +RqD) -1)-i] + HA_ArrB > HiAvg[1] )
+							if(High[((RqD +RqD) -1)-i] + alphaStep > HiAvg[1] )
 							{
 								if(j == 0)
-									HiAvg.Set(High[((RqD +RqD) -1)-i] + HA_ArrB);
+									HiAvg.Set(High[((RqD +RqD) -1)-i] + alphaStep);
 								
 								if(j > 0)
-									HiAvg.Set(High[((RqD +RqD) -1)] + HA_ArrB);
+									HiAvg.Set(High[((RqD +RqD) -1)] + alphaStep);
 							}
 						}
 
@@ -215,20 +215,10 @@ namespace NinjaTrader.Indicator
 				if(Close[0] > Close[RqD]) 
 					LValH 				= Math.Min(LValH, Low[RqD]);
 
-				// Both branches compute the same rounded levels. Only BarsSinceExit decides which
-				// line logic runs below.
-				if (pDisplace == 0 || BarsSinceExit(0) > pDisplace)
-				{	
-					// The level is rounded to the instrument's maximum decimals, so that the
-					// equality and >= tests against High and Low compare like with like.
-					HighLevelB 			= Math.Round(HValH,Core.Globals.MaxDecimals);
-					LowLevelB 			= Math.Round(LValH,Core.Globals.MaxDecimals);
-				}
-				else
-				{
-					HighLevelB 			= Math.Round(HValH,Core.Globals.MaxDecimals);
-					LowLevelB 			= Math.Round(LValH,Core.Globals.MaxDecimals);
-				};
+				// The level is rounded to the instrument's maximum decimals, so that the equality
+				// and >= tests against High and Low compare like with like.
+				HighLevelB 				= Math.Round(HValH,Core.Globals.MaxDecimals);
+				LowLevelB 				= Math.Round(LValH,Core.Globals.MaxDecimals);
 				
 				HighBreaking 			= (High[0] >= HighLevelB);
 				LowBreaking 			= (Low[0]  <= LowLevelB);
@@ -275,12 +265,9 @@ namespace NinjaTrader.Indicator
 							}
 						}
 					}
-					catch (Exception error)
+					catch (Exception)
 					{
-						if (error == null)
-							BuyLine.Set(0);
-						else
-							BuyLine.Set(0);
+						BuyLine.Set(0);
 					};
 					
 					try
@@ -318,12 +305,9 @@ namespace NinjaTrader.Indicator
 							}
 						}
 					}
-					catch (Exception error)
+					catch (Exception)
 					{
-						if (error == null)
-							SellLine.Set(0);
-						else
-							SellLine.Set(0);
+						SellLine.Set(0);
 					};
 				}
 				else
@@ -342,12 +326,9 @@ namespace NinjaTrader.Indicator
 							BuyLine.Set(HighLevelB);
 						}
 					}
-					catch (Exception error)
+					catch (Exception)
 					{
-						if (error == null)
-							BuyLine.Set(0);
-						else
-							BuyLine.Set(0);
+						BuyLine.Set(0);
 					};
 					
 					try
@@ -364,12 +345,9 @@ namespace NinjaTrader.Indicator
 							SellLine.Set(LowLevelB);
 						}
 					}
-					catch (Exception error)
+					catch (Exception)
 					{
-						if (error == null)
-							SellLine.Set(0);
-						else
-							SellLine.Set(0);
+						SellLine.Set(0);
 					};
 				}
 
@@ -424,41 +402,41 @@ namespace NinjaTrader.Indicator
 					i 					= i + 2;
 				}
 
-				SensAlphaArr 			= 0.002 + pSensitivity * 0.01 + ShifterB;
-				AlphaDn					= 0.002 + SensAlphaArr;
-				AlphaUp 				= 0.002 + SensAlphaArr;
+				sensitivityAlpha		= 0.002 + pSensitivity * 0.01 + ShifterB;
+				AlphaDn					= 0.002 + sensitivityAlpha;
+				AlphaUp					= 0.002 + sensitivityAlpha;
 
-				HuLaA 					= 0;
+				bandStep				= 0;
 
 				i 						= RqD -1;
 				while (i > -1)
 				{
-					HA_ArrB 			= AlphaDn * (double)i / (double)RqD;
-					if(Low[((RqD +RqD) -1)-i] <= LoAvg[1] + HA_ArrB / 2)
-						HA_ArrB 		= HA_ArrB / 2;
+					alphaStep 			= AlphaDn * i / RqD;
+					if(Low[((RqD +RqD) -1)-i] <= LoAvg[1] + alphaStep / 2)
+						alphaStep		= alphaStep / 2;
 					
 					j 					= -i;
 					while (j < 0)
 					{
-						HA_ArrB 		= AlphaDn * (double)j / (double)RqD;
-						if(Low[((RqD +RqD) -1)+j] <= LoAvg[1] + HA_ArrB / 2)
-							HA_ArrB 	= HA_ArrB / 2;
+						alphaStep 		= AlphaDn * j / RqD;
+						if(Low[((RqD +RqD) -1)+j] <= LoAvg[1] + alphaStep / 2)
+							alphaStep	= alphaStep / 2;
 						
-						HuLaA			= HA_ArrB * Math.Abs(LValH - Low[((RqD +RqD) -1)-i]) / 2;
-						if(Low[((RqD +RqD) -1)-i] - HuLaA - LoAvg[1] < 0)
+						bandStep		= alphaStep * Math.Abs(LValH - Low[((RqD +RqD) -1)-i]) / 2;
+						if(Low[((RqD +RqD) -1)-i] - bandStep - LoAvg[1] < 0)
 						{
 							if(ShowUp)
-								HA_ArrB = HuLaA;
+								alphaStep = bandStep;
 							else
-								HA_ArrB = 0;
+								alphaStep = 0;
 
-							if(Low[((RqD +RqD) -1)-i] - HA_ArrB < LoAvg[1])
+							if(Low[((RqD +RqD) -1)-i] - alphaStep < LoAvg[1])
 							{
 								if(j == 0)
-									LoAvg.Set(Low[((RqD +RqD) -1)-i] - HA_ArrB);
+									LoAvg.Set(Low[((RqD +RqD) -1)-i] - alphaStep);
 								
 								if(j > 0)
-									LoAvg.Set(Low[((RqD +RqD) -1)] - HA_ArrB);
+									LoAvg.Set(Low[((RqD +RqD) -1)] - alphaStep);
 							}
 						}
 						
