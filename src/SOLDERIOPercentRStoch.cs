@@ -38,7 +38,6 @@ namespace NinjaTrader.Indicator
 		private DataSeries			DRatioDataSeries	= null;					
 		private DataSeries			DPctKDataSeries		= null;
 		private DataSeries			StochValSeries		= null;					
-		private DataSeries			myTempValSeries		= null;					
 		#endregion
 
 		#region OnStartUp
@@ -57,7 +56,6 @@ namespace NinjaTrader.Indicator
 			DRatioDataSeries 		= new DataSeries(this);
 			DPctKDataSeries 		= new DataSeries(this);
 			StochValSeries 			= new DataSeries(this);
-			myTempValSeries 		= new DataSeries(this);
 
 			OverSold 				= -80;
 			OverBought				= -20;
@@ -96,7 +94,6 @@ namespace NinjaTrader.Indicator
 		/// </summary>
 		protected override void OnBarUpdate()
 		{
-			int 		i			 = 0;
 			double	HighestH		 = 0;
 			double	LowestL		 = 0;
 			double	StochValue	 = 0;
@@ -121,17 +118,15 @@ namespace NinjaTrader.Indicator
 
 			if (CurrentBar >= (length -1))
 			{
-				i = 0;
-
 
                 // The window is length bars, 21 by default.
-                HighestH = HHighest(((DataSeries)High), length);
+                HighestH = HHighest(High, length);
 
-                LowestL = LLowest(((DataSeries)Low), length);
+                LowestL = LLowest(Low, length);
 
 				// This gives 0 when the close is at the highest high and -100 at the lowest low. A
 				// flat window, where HighestH == LowestL, keeps the previous value.
-				RDataSeries.Set(HighestH == LowestL ? RDataSeries[1] : (( HighestH - Close[i]) / (HighestH-LowestL)) *-100);
+				RDataSeries.Set(HighestH == LowestL ? RDataSeries[1] : (( HighestH - Close[0]) / (HighestH-LowestL)) *-100);
 
                 PctRSeries.Set(WMA(RDataSeries, smooth)[0]);
                 Neutral.Set(PctRSeries[0]);
@@ -142,19 +137,15 @@ namespace NinjaTrader.Indicator
 				{
 					int j = 0;
 					
-					i = 0;
-
 					// Both extremes here are taken over the %R series with the smooth period.
 					HighestH = HHighest(PctRSeries, smooth);
 
 					LowestL = LLowest(PctRSeries, smooth);
 
-					myTempValSeries.Set(PctRSeries[0]);
-
 					// A flat %R window keeps the previous value.
-					StochValue = HighestH == LowestL ? StochValSeries[1] : (((myTempValSeries[0] - LowestL) / (HighestH - LowestL)) *100);
+					StochValue = HighestH == LowestL ? StochValSeries[1] : (((PctRSeries[0] - LowestL) / (HighestH - LowestL)) *100);
 					
-					PctKDataSeries.Set(WMA(((DataSeries)TypicalPrice), 3)[0]);
+					PctKDataSeries.Set(WMA(TypicalPrice, 3)[0]);
 
 					DPctKDataSeries.Set(DStoch(stochLen));
 
@@ -221,9 +212,7 @@ namespace NinjaTrader.Indicator
 			
 			// Weights 1, 2, 3 and 4 on the last four bars of %K sum to 10.
 			double DValueW 		= (1.0 *PctKDataSeries.Get(0) + 2.0 *PctKDataSeries.Get(1) + 3.0 *PctKDataSeries.Get(2) + 4.0 *PctKDataSeries.Get(3)) / 10.0;
-			double DStochKValue	= DValueW;
-			
-			return DStochKValue;
+			return DValueW;
 		}
 		#endregion
 		#region HHighest
