@@ -97,56 +97,49 @@ namespace NinjaTrader.Indicator
 				return;
 				
 			int 		y 			 		= 0;
-			int 		p1_CCI 		= 0;
 			double	curVal 		 		= 0;
 			double	cciAvg		 		= 0;
 			double	dif			 		= 0;
 			double	cciAvgRaw	 		= 0;
-			double[]	p4_Sens				= new double[2];
+			double	factor				= 0;
 
-            p4_Sens[0]  = p4_Sensitivity;
-          
             // A Sensitivity of 0 or below switches to an automatic factor taken from the bar
             // period and price. A positive value is used directly as the multiplier.
-            if (p4_Sens[0] <= 0)
+            if (p4_Sensitivity <= 0)
             {
                 // 0.0001 * max(25, 2 * period) is clamped to the range 0.0035 to 0.173. A 5-minute
                 // chart gives 0.0025, which the clamp lifts to 0.0035.
-                p4_Sens[1] = (.0001 * Math.Max(25.0, 2 * BarsPeriod.Value));
+                factor = (.0001 * Math.Max(25.0, 2 * BarsPeriod.Value));
                 
-                if(p4_Sens[1] < .0035)
-                    p4_Sens[1] = 0.0035;
+                if(factor < .0035)
+                    factor = 0.0035;
                 
-                if (p4_Sens[1] > 0.173)
-                    p4_Sens[1] = 0.173;
+                if (factor > 0.173)
+                    factor = 0.173;
                 
                 // This maps the clamped value onto roughly 0 to 1. Because the numerator subtracts
                 // 0.0001 rather than 0.0035, the lower clamp gives about 0.02.
-                double dPeriod = (p4_Sens[1] - .0001) / (.173 - .0035);
+                double dPeriod = (factor - .0001) / (.173 - .0035);
 
-                double	certAvgPrice		= AvgPrice();
-
-                p4_Sens[1] = certAvgPrice / (300 * Low[0]);
+                factor = AvgPrice() / (300 * Low[0]);
 
                 // The factor is AvgPrice / (300 * Low), scaled by 120 to 141 depending on dPeriod.
                 // For a bar whose average is close to its low, that is about 0.4 to 0.47.
-                p4_Sens[1] = p4_Sens[1] * (120.0 + ((141.0 - 120.0) * dPeriod));
+                factor = factor * (120.0 + ((141.0 - 120.0) * dPeriod));
             }
             else
-                p4_Sens[1] = p4_Sens[0];
+                factor = p4_Sensitivity;
  
-			p1_CCI	= p1_CCILength;
-            
             // The standard CCI of the bar is multiplied by the factor, so the ±100 and ±200 guide
             // lines are compared against the scaled value.
-            curVal = CCI(p1_CCI)[0] * p4_Sens[1];
+            curVal = CCI(p1_CCILength)[0] * factor;
 			CCILine.Set(curVal);
 			
-			cciAvgRaw = CCI(p3_TriggerLine)[0];  	//We need to use the raw CCI for the CCIAvg ("CCI1") calculation because the Humming function returns the same value for the first x number of bars!
+			cciAvgRaw = CCI(p3_TriggerLine)[0];  	//We need to use the raw CCI for the CCIAvg ("CCI1") calculation because the HMA returns the same value for the first x number of bars!
 			
 			// After the early return above, this branch is reachable only when TriggerLine is
 			// longer than CCILength.
-			if (curBar < Bars.FirstBarIndex + p1_CCI + p2_SignalLine)
+			if (curBar < Bars.FirstBarIndex + p1_CCILength + p2_SignalLine)
 			{
 				cciAvg = cciAvgRaw;
 				if (curVal < 0)
