@@ -29,7 +29,6 @@ namespace NinjaTrader.Indicator
 		private string 				m_AlertFileName		= "alert3.wav";
 		private string 				m_tmpAlertFile		= "alert3.wav";
 		
-		private DataSeries		myAMADiffSeries = null;		
 		private DataSeries		MADataSeries = null;
 		#endregion
 		#region OnStartUp
@@ -39,7 +38,6 @@ namespace NinjaTrader.Indicator
 		protected override void Initialize()
 		{
 
-			myAMADiffSeries 		= new DataSeries(this);
 			MADataSeries 			= new DataSeries(this);
 
 			Overlay 				= true;
@@ -138,43 +136,43 @@ namespace NinjaTrader.Indicator
 						MADataSeries.Set(AMA(p2_Length, p3_AMAFast, p4_AMASlow));
 					}
 					else
-						//	   i    SMA - Simple MA : 
+						//  SMA - Simple MA
 						if ( p1_MAType == BWTPMA_MAType.SMA )
 						{
 							MADataSeries.Set(SMA(length).Value[0]);
 						}
 						else
-							//	   x        DEMA - Dual Exponential MA : Exponential Average helps to reduce the lag of EMA, 
+							//  DEMA - Dual Exponential MA: Exponential Average helps to reduce the lag of EMA
 							if ( p1_MAType == BWTPMA_MAType.DEMA )
 							{
 								MADataSeries.Set(DEMA(length)[0]);
 							}
 							else
-								//	       "  HMA - Hull MA : 
+								//  HMA - Hull MA
 								if ( p1_MAType == BWTPMA_MAType.HullMA )
 								{
 									MADataSeries.Set(HMA(length).Value[0]);
 								}
 								else
-									//	       H   EMA - Standard MA : 
+									//  EMA - Standard MA
 									if ( p1_MAType == BWTPMA_MAType.EMA )
 									{
 										MADataSeries.Set(EMA(length).Value[0]);
 									}
 									else
-										//              TEMA - Triple Exponential Moving Average : Triple EMA yields a less laggy moving average 
+										//  TEMA - Triple Exponential Moving Average: Triple EMA yields a less laggy moving average
 										if ( p1_MAType == BWTPMA_MAType.TEMA )
 										{
 											MADataSeries.Set(TEMA(length)[0]);
 										}
 										else
-											//              VMA - Volatility Adjusted Moving Average: 
+											//  VMA - Volatility Adjusted Moving Average
 											if ( p1_MAType == BWTPMA_MAType.VMA )
 											{
 												MADataSeries.Set(VariableMA(length));
 											}
 											else
-												//           WilderMA - Welles Wilder Smoothing Method of MA Calculation :M Standard MA is calculated 
+												//  WilderMA - Welles Wilder Smoothing Method of MA Calculation
 												if ( p1_MAType == BWTPMA_MAType.WilderMA )
 												{
 													// Wilder's smoothing weighs the newest bar by
@@ -182,13 +180,13 @@ namespace NinjaTrader.Indicator
 													MADataSeries.Set(EMA(2 * length - 1).Value[0]);
 												}
 												else
-													//           WMA - Linear Weighted Moving Average : current period values are weighted more than prior period values. 
+													//  WMA - Linear Weighted Moving Average: current period values are weighted more than prior period values.
 													if ( p1_MAType == BWTPMA_MAType.WMA )
 													{
 														MADataSeries.Set(WMA(length).Value[0]);
 													}
 													else
-														//      0.   ZeroLag Moving Average - Zero Lag Exponential : 
+														//  ZeroLag Moving Average - Zero Lag Exponential
 														if ( p1_MAType == BWTPMA_MAType.ZeroLagEMA )
 														{				
 															if (CurrentBar == (length - 1))
@@ -201,13 +199,13 @@ namespace NinjaTrader.Indicator
 																// Zero-lag formula: EMA + (1 + n/2) * (Close - EMA)
 																// - (n/2) * (Close - EMA n/2 bars back). With
 																// integer division, n = 13 reads EMA[6].
-																MADataSeries.Set(EMAtmp + (1 * ((1.0 + length/2.0) * (Close[0] - EMAtmp) - (length/2.0) * (Close[0] - EMA(length).Value[length/2]))));
+																MADataSeries.Set(EMAtmp + ((1.0 + length/2.0) * (Close[0] - EMAtmp) - (length/2.0) * (Close[0] - EMA(length).Value[length/2])));
 															};
 														}
 
 			}
 			else
-				//            A      TEMA - Triple Exponential Moving Average : Triple EMA yields a less laggy moving average. 
+				//  TEMA - Triple Exponential Moving Average: Triple EMA yields a less laggy moving average.
 			{
 				// Any value of the enum not listed above falls back to TEMA.
 				MADataSeries.Set(TEMA(length)[0]);
@@ -352,27 +350,24 @@ namespace NinjaTrader.Indicator
                 return AvgPrice();
 
             // The EMA factors of the fast and of the slow period.
-            double MAPrecisionFASTAlpha = 2.0 / (iFast + 1);
+            double fastAlpha = 2.0 / (iFast + 1);
 
-            double MAPrecisionSlowAlpha = 2.0 / (iSlow + 1);
+            double slowAlpha = 2.0 / (iSlow + 1);
 
             // The efficiency ratio: the net change over iPeriod bars against the sum of the
             // bar-to-bar changes, 1 on a straight run and near 0 where price only churns.
-            Momentum MAROC = Momentum(Close, iPeriod);
+            Momentum netChange = Momentum(Close, iPeriod);
 
-            double SMAF001 = 0;
+            double changeSum = 0;
             for (int i = 0; i < iPeriod; i++)
-                SMAF001 += Math.Abs(Close[i] - Close[i + 1]);
+                changeSum += Math.Abs(Close[i] - Close[i + 1]);
 
-            double MAVI = SMAF001 > 0 ? Math.Abs(MAROC[0]) / SMAF001 : 0;
+            double efficiency = changeSum > 0 ? Math.Abs(netChange[0]) / changeSum : 0;
 
             // The factor moves from the slow one to the fast one with the ratio, squared.
-            double MAEMA_AdaptiveAlpha = Math.Pow(MAVI * (MAPrecisionFASTAlpha - MAPrecisionSlowAlpha) + MAPrecisionSlowAlpha, 2);
+            double adaptiveAlpha = Math.Pow(efficiency * (fastAlpha - slowAlpha) + slowAlpha, 2);
 
-            double pma_AMA = MADataSeries[1] + MAEMA_AdaptiveAlpha * (Close[0] - MADataSeries[1]);
-                
-                	return pma_AMA;
-            
+            return MADataSeries[1] + adaptiveAlpha * (Close[0] - MADataSeries[1]);
         }
 
         #endregion
