@@ -40,9 +40,6 @@ namespace NinjaTrader.Indicator
 			else
 			{
 				#region --- Filling request 2008-03-05
-				// Need to set an empty Series.
-				DataSeries series = new DataSeries(this);
-
 				double [] x1 = new double[Period];
 				double [] x2 = new double[Period];
 				double avgX = 0.0;
@@ -88,8 +85,7 @@ namespace NinjaTrader.Indicator
 					beta = 0;
 				}
 
-				series.Set(alpha);
-				Value.Set(series[0]);
+				Value.Set(alpha);
 				#endregion
 			}
 		}

@@ -36,8 +36,6 @@ namespace NinjaTrader.Indicator
 		{
 			#region --- Filling request 2008-03-05
 
-			// Need to set an empty Series.
-			DataSeries series = new DataSeries(this);
 			double xMin;
 			int currentBar = CurrentBar;
 
@@ -49,9 +47,8 @@ namespace NinjaTrader.Indicator
 				Debug.Assert (currentBar == CurrentBar);
 				if (Input[index] < xMin)
 					xMin = Input[index];
-				series.Set(xMin);
 			}
-			Value.Set(series[0]);
+			Value.Set(xMin);
 
 			#endregion
 		}
