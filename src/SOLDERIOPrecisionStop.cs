@@ -231,7 +231,7 @@ namespace NinjaTrader.Indicator
     {
     	// With PeriodLen at 10, this returns for bars 0 to 8. Bar 9 onward runs, which leaves
     	// enough history for the [1] and [2] lookbacks below.
-    	if (CurrentBar < 10 && CurrentBar < PeriodLen - 1) return;
+    	if (CurrentBar < PeriodLen - 1) return;
 	                    
     	// VAR Calcs
     	double solderioMom = solderioCalc(pAvgPeriod, pSensitivity);  	

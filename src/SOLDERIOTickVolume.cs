@@ -49,7 +49,6 @@ namespace NinjaTrader.Indicator
             Add(new Line(Color.Lime, -m_Trigger, "NegTrigger"));
             Add(new Line(Color.Lime, m_Trigger, "PosTrigger"));
 
-			CalculateOnBarClose = true;
             CalculateOnBarClose = false;
 			
             Overlay = false;
