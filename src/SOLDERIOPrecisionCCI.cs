@@ -39,8 +39,8 @@ namespace NinjaTrader.Indicator
 		/// </summary>
 		protected override void Initialize()
 		{
-			// Values indices follow this Add order, from 0 (CCIAvg) to 13 (CCILine). The raw
-			// Values[n] writes below depend on it.
+			// Values indices follow this Add order, from 0 (CCIAvg) to 13 (CCILine). The properties
+			// below depend on it.
 			Add( new Plot ( Color.FromArgb(255, 76,153,  0), PlotStyle.Line, "CCIAvg" ) 	);		//CCIAvg
 			Add( new Plot ( Color.FromArgb(255, 102,178,255), PlotStyle.Dot, "CCIDotDn" ) 	);		//CCIDotDn
 			Add( new Plot ( Color.FromArgb(255, 102,178,255), PlotStyle.Dot, "CCIDotUp" ) 	);		//CCIDotUp
@@ -196,11 +196,11 @@ namespace NinjaTrader.Indicator
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.White : Color.Transparent;
 							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
-							    Values[6].Set(curVal);
-							// Values[8] is the Line100Pos series. The histogram plots 4 and 5 copy
-							// whatever it holds at this point.
-							Values[4].Set(Values[8].Get(0));
-							Values[5].Set(Values[8].Get(0));
+							    CCIHistUp.Set(curVal);
+							// The histogram plots CCIHistCong and CCIHistDn copy whatever Line100Pos
+							// holds at this point.
+							CCIHistCong.Set(Line100Pos.Get(0));
+							CCIHistDn.Set(Line100Pos.Get(0));
 						}
 						else
 						{	
@@ -209,9 +209,9 @@ namespace NinjaTrader.Indicator
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
 							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
-							    Values[6].Set(curVal);
-							Values[4].Set(Values[8].Get(0));
-							Values[5].Set(Values[8].Get(0));
+							    CCIHistUp.Set(curVal);
+							CCIHistCong.Set(Line100Pos.Get(0));
+							CCIHistDn.Set(Line100Pos.Get(0));
 						};
 					}
 					else
@@ -223,9 +223,9 @@ namespace NinjaTrader.Indicator
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.White : Color.Transparent;
 							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
-							    Values[6].Set(curVal);
-							Values[4].Set(Values[8].Get(0));
-							Values[5].Set(Values[8].Get(0));
+							    CCIHistUp.Set(curVal);
+							CCIHistCong.Set(Line100Pos.Get(0));
+							CCIHistDn.Set(Line100Pos.Get(0));
 						}
 						else
 						{	
@@ -234,9 +234,9 @@ namespace NinjaTrader.Indicator
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
 							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
-							    Values[6].Set(curVal);
-							Values[4].Set(Values[8].Get(0));
-							Values[5].Set(Values[8].Get(0));
+							    CCIHistUp.Set(curVal);
+							CCIHistCong.Set(Line100Pos.Get(0));
+							CCIHistDn.Set(Line100Pos.Get(0));
 						};
 					};
 
@@ -249,7 +249,7 @@ namespace NinjaTrader.Indicator
 
 					if ( curVal < -100)
 					{
-						Values[8].Set( Math.Abs(dif-ciLast));
+						Line100Pos.Set( Math.Abs(dif-ciLast));
 
 						if ( dif >= ciLast )
 						{
@@ -258,9 +258,9 @@ namespace NinjaTrader.Indicator
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Yellow : Color.Transparent;
 							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
-							    Values[6].Set(curVal);
-							Values[4].Set(Values[8].Get(0));
-							Values[5].Set(Values[8].Get(0));
+							    CCIHistUp.Set(curVal);
+							CCIHistCong.Set(Line100Pos.Get(0));
+							CCIHistDn.Set(Line100Pos.Get(0));
 						}
 						else
 						{	
@@ -269,14 +269,14 @@ namespace NinjaTrader.Indicator
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.DodgerBlue : Color.Transparent;
 							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
-							    Values[6].Set(curVal);
-							Values[4].Set(Values[8].Get(0));
-							Values[5].Set(Values[8].Get(0));
+							    CCIHistUp.Set(curVal);
+							CCIHistCong.Set(Line100Pos.Get(0));
+							CCIHistDn.Set(Line100Pos.Get(0));
 						};	
 					}
 					else
 					{
-						Values[8].Set( Values[7].Get(0) + dif);
+						Line100Pos.Set( Line100Neg.Get(0) + dif);
 
 						if ( dif >= ciLast )
 						{
@@ -285,9 +285,9 @@ namespace NinjaTrader.Indicator
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Yellow : Color.Transparent;
 							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
-							    Values[6].Set(curVal);
-							Values[4].Set(Values[8].Get(0));
-							Values[5].Set(Values[8].Get(0));
+							    CCIHistUp.Set(curVal);
+							CCIHistCong.Set(Line100Pos.Get(0));
+							CCIHistDn.Set(Line100Pos.Get(0));
 						}
 						else
 						{	
@@ -296,9 +296,9 @@ namespace NinjaTrader.Indicator
 							PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.DodgerBlue : Color.Transparent;
 							CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 							if(p8_ShowFastCCI == false)
-							    Values[6].Set(curVal);
-							Values[4].Set(Values[8].Get(0));
-							Values[5].Set(Values[8].Get(0));
+							    CCIHistUp.Set(curVal);
+							CCIHistCong.Set(Line100Pos.Get(0));
+							CCIHistDn.Set(Line100Pos.Get(0));
 						};	
 					};
 				}
@@ -312,9 +312,9 @@ namespace NinjaTrader.Indicator
 						PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
 						CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 						if(p8_ShowFastCCI == false)
-						    Values[6].Set(curVal);
-						Values[4].Set(Values[8].Get(0));
-						Values[5].Set(Values[8].Get(0));
+						    CCIHistUp.Set(curVal);
+						CCIHistCong.Set(Line100Pos.Get(0));
+						CCIHistDn.Set(Line100Pos.Get(0));
 					}
 					else
 					if (ciLast < 0 && curVal <= ciLast)
@@ -324,9 +324,9 @@ namespace NinjaTrader.Indicator
 						PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
 						CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 						if(p8_ShowFastCCI == false)
-						    Values[6].Set(curVal);
-						Values[4].Set(Values[8].Get(0));
-						Values[5].Set(Values[8].Get(0));
+						    CCIHistUp.Set(curVal);
+						CCIHistCong.Set(Line100Pos.Get(0));
+						CCIHistDn.Set(Line100Pos.Get(0));
 					}
 					else
 					if (ciLast < 0 && curVal > ciLast)
@@ -336,9 +336,9 @@ namespace NinjaTrader.Indicator
 						PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Red : Color.Transparent;
 						CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 						if(p8_ShowFastCCI == false)
-						    Values[6].Set(curVal);
-						Values[4].Set(Values[8].Get(0));
-						Values[5].Set(Values[8].Get(0));
+						    CCIHistUp.Set(curVal);
+						CCIHistCong.Set(Line100Pos.Get(0));
+						CCIHistDn.Set(Line100Pos.Get(0));
 					}
 					else
 					{	
@@ -347,9 +347,9 @@ namespace NinjaTrader.Indicator
 						PlotColors[6][0] = (p8_ShowFastCCI == true) ? Color.Lime : Color.Transparent;
 						CCIFast.Set ( CCI(p3_TriggerLine)[0] );
 						if(p8_ShowFastCCI == false)
-						    Values[6].Set(curVal);
-						Values[4].Set(Values[8].Get(0));
-						Values[5].Set(Values[8].Get(0));
+						    CCIHistUp.Set(curVal);
+						CCIHistCong.Set(Line100Pos.Get(0));
+						CCIHistDn.Set(Line100Pos.Get(0));
 					};
 				};
 
@@ -394,20 +394,20 @@ namespace NinjaTrader.Indicator
 				};
 					
 				// Line 100 Neg
-				Values[7].Set(-100.0);
+				Line100Neg.Set(-100.0);
 					
 				// Line 100 Pos
-				Values[8].Set(100.0);
+				Line100Pos.Set(100.0);
 					
 				// Line 200 Neg
-				Values[9].Set(-200.0);
+				Line200Neg.Set(-200.0);
 					
 				// Line 200 Pos
-				Values[10].Set(200.0);
+				Line200Pos.Set(200.0);
 					
 				// Zero lines
-				Values[11].Set(0.0);
-				Values[12].Set(0.0);
+				ZeroLineDn.Set(0.0);
+				ZeroLineUp.Set(0.0);
 					
 				ciLast = dif;
 
@@ -417,7 +417,7 @@ namespace NinjaTrader.Indicator
                 if ((p9_SoundAlertFileName != "Off" & p9_SoundAlertFileName != null) & ((curBar > CurrentBars[0]) || (FirstTickOfBar)))
                     if (UpTicks[0] > DownTicks[0])
                     {
-                        if (CCIAvg[0] > Values[12][0])
+                        if (CCIAvg[0] > ZeroLineUp[0])
                         {
                             // The first test curVal <= 200 or the later curVal > 0 always matches,
                             // so every branch of this chain plays the sound.
@@ -452,7 +452,7 @@ namespace NinjaTrader.Indicator
                     }
                     else if (DownTicks[0] > UpTicks[0])
                     {
-                        if (CCIAvg[0] > Values[10][0])
+                        if (CCIAvg[0] > Line200Pos[0])
                         {
                             if (curVal <= 200)
                                 PlaySound(p9_SoundAlertFileName);
@@ -485,7 +485,7 @@ namespace NinjaTrader.Indicator
                     }
                     else if (UpDownTicksEqual[0] == -1)
                     {
-                        if (CCIAvg[0] > Values[10][0])
+                        if (CCIAvg[0] > Line200Pos[0])
                         {
                             if (curVal <= 200)
                                 PlaySound(p9_SoundAlertFileName);

@@ -219,14 +219,14 @@ namespace NinjaTrader.Indicator
 				if ( MADataSeries.Get(0) > MADataSeries.Get(1) )
 				{ 	
 					UpDot.Set(MADataSeries.Get(0));
-					SetDefaultPlot(PlotColors[0][0], Values[0].Get(0), 	Values[1].Get(0));
+					SetDefaultPlot(PlotColors[0][0], UpDot.Get(0), 	DnDot.Get(0));
 				
 				}
 				
 				if ( MADataSeries.Get(0) < MADataSeries.Get(1) )
 				{ 	
 					DnDot.Set(MADataSeries.Get(0));
-					SetDefaultPlot(PlotColors[1][0], Values[0].Get(0), 	Values[1].Get(0));
+					SetDefaultPlot(PlotColors[1][0], UpDot.Get(0), 	DnDot.Get(0));
 				
 				}
 			};
@@ -238,17 +238,17 @@ namespace NinjaTrader.Indicator
 			if 		(MADataSeries.Get(0) > MADataSeries.Get(1))	
 			{
 				RisingPlot.Set(MADataSeries.Get(0));
-				{ 	SetDefaultPlot(PlotColors[4][0], Values[3].Get(0), Values[4].Get(0)); }
+				{ 	SetDefaultPlot(PlotColors[4][0], FallingPlot.Get(0), RisingPlot.Get(0)); }
 			}
 			else 	if (MADataSeries.Get(0) < MADataSeries.Get(1))	
 			{  	
 				FallingPlot.Set(MADataSeries.Get(0));
-				{	SetDefaultPlot(PlotColors[3][0], Values[3].Get(0), Values[4].Get(0)); }
+				{	SetDefaultPlot(PlotColors[3][0], FallingPlot.Get(0), RisingPlot.Get(0)); }
 			}
 			else 
 			{ 	
 				NeutralPlot.Set(MADataSeries.Get(0));
-				{	SetDefaultPlot(PlotColors[2][0], Values[3].Get(0), Values[4].Get(0)); }
+				{	SetDefaultPlot(PlotColors[2][0], FallingPlot.Get(0), RisingPlot.Get(0)); }
 			};
 			
 	

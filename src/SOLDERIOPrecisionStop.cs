@@ -304,10 +304,10 @@ namespace NinjaTrader.Indicator
 	    if (Trend[0] == 0) // default to neutral
 	        Trend.Set(Trend[1]);
 	    
-    	// Values[1], SOLDERIO_Up, is filled while the trend is up. Values[0], SOLDERIO_Down, takes
-    	// every bar that is not up, including the neutral value 0.
-    	Values[0].Set(Trend[0] != 1 ? Stop[0] : 0);
-    	Values[1].Set(Trend[0] == 1 ? Stop[0] : 0);
+    	// Up, the SOLDERIO_Up plot, is filled while the trend is up. Down, the SOLDERIO_Down plot,
+    	// takes every bar that is not up, including the neutral value 0.
+    	Down.Set(Trend[0] != 1 ? Stop[0] : 0);
+    	Up.Set(Trend[0] == 1 ? Stop[0] : 0);
     	Values[2].Set(Stop[0]); // main structure for stop 
     	Values[3].Set(Stop[0]); // main structure for avg
     		
